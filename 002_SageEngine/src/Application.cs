@@ -50,7 +50,8 @@ namespace Sage.Engine
 		public enum SessionType
 		{
 			Global,
-			Terminal
+			Terminal,
+			Setup
 		}
 
 		private const int SW_SHOWNORMAL = 1;

@@ -217,10 +217,10 @@ namespace Sage.Registry
 		//
 		public void Start(ThreadStart threadStart)
 		{
-			// Jobs are accepted only before the first start (NULL) or while Running. After Cancel,
+			// Jobs are accepted only before the first start (Unstarted) or while Running. After Cancel,
 			// Abort or Wait the call is silently ignored. Once Wait has set Stopped, this instance
 			// never accepts jobs again, because only AddThread sets Running.
-			if ((_status == ProcessAsyncState.NULL) || (_status == ProcessAsyncState.Running))
+			if ((_status == ProcessAsyncState.Unstarted) || (_status == ProcessAsyncState.Running))
 			{
 				Thread thread = new Thread(threadStart);
 				AddThread(thread, null);
@@ -234,7 +234,7 @@ namespace Sage.Registry
 		public void Start(ParameterizedThreadStart threadStart, object parameters)
 		{
 			// The same acceptance rule as the parameterless overload applies here.
-			if ((_status == ProcessAsyncState.NULL) || (_status == ProcessAsyncState.Running))
+			if ((_status == ProcessAsyncState.Unstarted) || (_status == ProcessAsyncState.Running))
 			{
 				Thread thread = new Thread(threadStart);
 				AddThread(thread, parameters);

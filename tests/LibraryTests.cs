@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Sage.Registry;
+using Xunit;
+
+namespace Sage.Tests
+{
+	public class LibraryTests
+	{
+		[Fact]
+		public void ExistPrevInstance_FirstCallFalse_SecondRefused()
+		{
+			Assert.False(Sage.Engine.Application.ExistPrevInstance(Sage.Engine.Application.SessionType.Setup));
+			// Mono guarda los mutex con nombre por proceso: la segunda llamada ve la instancia previa
+			// y, sin ventana que activar, la rechaza.
+			Assert.Throws<Exception>(() => Sage.Engine.Application.ExistPrevInstance(Sage.Engine.Application.SessionType.Setup));
+		}
+
+		[Fact]
+		public void ProcessAsync_RunsInOrder_WaitDrains_ThenRefuses()
+		{
+			List<int> done = new List<int>();
+			ProcessAsync process = new ProcessAsync("test");
+			for (int i = 0; i < 5; i++)
+				process.Start(p => { Thread.Sleep(10); lock (done) done.Add((int) p); }, i);
+			process.Wait();
+			Assert.Equal(new[] { 0, 1, 2, 3, 4 }, done);
+			Assert.Equal(ProcessAsyncState.Stopped, process.Status);
+			process.Start(() => done.Add(9));
+			Thread.Sleep(50);
+			Assert.Equal(0, process.ActiveThreads());
+			Assert.Equal(5, done.Count);
+		}
+
+		[Fact]
+		public void Reflection_CreateGetSetInvoke_EnumDescription()
+		{
+			string path = typeof(LibraryTests).Assembly.Location;
+			object o = Reflection.CreateObject(path, "Sage.Tests.Sample");
+			Reflection.SetPropertyValue(o, "Value", "abc");
+			Assert.Equal("abc", Reflection.GetPropertyValue(o, "Value"));
+			Assert.Equal("ABC", Reflection.InvokeMethod(o, "Upper"));
+			Assert.Equal("abcd", Reflection.InvokeMethod(o, "Append", new object[] { "d" }));
+			Assert.Equal("En ejecución", Reflection.GetEnumName(RemoteServiceStatus.Running));
+			Assert.Throws<Exception>(() => Reflection.CreateObject(Path.Combine(Path.GetTempPath(), "nada.dll"), "X"));
+		}
+	}
+
+	public class Sample
+	{
+		public string Value { get; set; }
+		public string Upper() { return Value.ToUpper(); }
+		public string Append(string s) { return Value + s; }
+	}
+}
