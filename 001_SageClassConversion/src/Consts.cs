@@ -76,7 +76,7 @@ namespace Sage.ClassConversion
 			internal const string VersionMaster = "07.00.000";
 			internal const double Duration = 1.5;
 			/// <summary>
-			/// Value in seconds, kept longer than the default in case reconnecting to the database
+			/// Value in minutes, kept longer than the default in case reconnecting to the database
 			/// is slow.
 			/// </summary>
 			internal const int DurationSQL = 30;	// In case it takes long to reconnect to the database
@@ -183,6 +183,28 @@ namespace Sage.ClassConversion
 			internal const int Timeout = 10800;
 			internal const int Timeout2 = 21600;
 		}
+		/// <summary>
+		/// Result codes of the SQL checks: 0 or above is a usable connection.
+		/// </summary>
+		internal enum SQLError
+		{
+			SQLOkWithWarning = 1,
+			SQLOk = 0,
+			SQLServerClientProviderErr = -1,
+			SQLInvalidServerDatabase = -2,
+			SQLInvalidLoginPassword = -3,
+			SQLDatabaseAlreadyExists = -4,
+			SQLConnection = -5,
+			SQLWrongConfiguration = -6
+		}
+		/// <summary>
+		/// Code page of the files shared with the older programs.
+		/// </summary>
+		internal const int LocalEncoding = 1252;
+		/// <summary>
+		/// Letters a catalog name may not end with.
+		/// </summary>
+		internal const string SQLSufixDatabase = "Demo";
 		internal class MacroRegister
 		{
 			/// <summary>

@@ -219,10 +219,10 @@ namespace Sage.ClassConversion
                 sbTmp.AppendLine("\t  - Servidor licencias  : " + (Setup.DataCustom.License ? "Sí" : "No"));
                 sbTmp.AppendLine("\tMódulo lic.: " + Setup.DataLicenses.Module);
                 sbTmp.AppendLine("\tEquipo     : " + Tools.GetNameComputer());
-                // The database list is added only for server installs, or for full installs that
+                // The database list is added only for server installs, or for custom installs that
                 // include the database.
                 if ((Setup.InstallType == Setup.InstallTypeEnum.Server) ||
-            (Setup.InstallType == Setup.InstallTypeEnum.Full && Setup.DataCustom.Database))
+            (Setup.InstallType == Setup.InstallTypeEnum.Custom && Setup.DataCustom.Database))
                 {
                     sbTmp.AppendLine("");
                     sbTmp.AppendLine("");

@@ -20,7 +20,7 @@ namespace Sage.ClassConversion
             {
                 instances = new List<SQLInstance>();
                 // In a 32-bit process this reads the 32-bit registry view.
-                RegistryKey rkhlm = Registry.LocalMachine;
+                RegistryKey rkhlm = Microsoft.Win32.Registry.LocalMachine;
                 // If this key is missing, the next call throws. The catch swallows it and the
                 // result is an empty list.
                 RegistryKey rksql = rkhlm.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server");

@@ -721,7 +721,7 @@ namespace Sage.ClassConversion
       {
         licAux = new Sage.ERP.ERPLic.ERPLic();
 
-        string key = Sage.License.Common.LogicClass.Crypt.Encrypt(licAux.Key, Consts.KeyCryptLicenses);
+        string key = Sage.License.Common.LogicClass.Crypt.Encrypt(licAux.Key, lKeysLC.PublicKey);
 
         licAux.Initialize(key);
 
@@ -774,7 +774,7 @@ namespace Sage.ClassConversion
 
         licAux = new Sage.ERP.ERPLic.ERPLic();
 
-        string key = Sage.License.Common.LogicClass.Crypt.Encrypt(licAux.Key, Consts.KeyCryptLicenses);
+        string key = Sage.License.Common.LogicClass.Crypt.Encrypt(licAux.Key, lKeysLC.PublicKey);
 
         licAux.Initialize(key);
 
@@ -990,10 +990,10 @@ namespace Sage.ClassConversion
         throw new Exception(sMessage);
       }
 
-      if (string.Compare(catalog, Consts.SQLSampleDatabase, true) == 0)
+      if (string.Compare(catalog, Consts.SQLUserDatabases.Demo, true) == 0)
       {
         sMessage = "El nombre de la base de datos no puede ser el de la base de datos " +
-          "demostración " + Consts.SQLSampleDatabase + ".";
+          "demostración " + Consts.SQLUserDatabases.Demo + ".";
         throw new Exception(sMessage);
       }
 
@@ -1198,7 +1198,7 @@ namespace Sage.ClassConversion
           connectionBuilder.Password = password ?? "";
         }
         connectionBuilder.ApplicationName = Application.ProductName ?? "";
-        connectionBuilder.ConnectTimeout = Consts.ConnectionTimeout;
+        connectionBuilder.ConnectTimeout = Consts.SQLProperties.ConnectionTimeout;
         string connectionString = connectionBuilder.ConnectionString;
 
         dataAccess = new Sage.ClassConversion.Data.DataAccess(connectionString);
@@ -1273,11 +1273,11 @@ namespace Sage.ClassConversion
         string _password = "";
         bool _integrated = false;
 
-        _usuario = Consts.UserID;
+        _usuario = Consts.SQLLogins.logic;
         _password = iData.pwdsage;
         _integrated = iData.Integrated;
 
-        if (OpenDatabase(ref iData.DataAccess, iData.DataSource, Consts.SQLComparisonDatabase, _usuario, _password,
+        if (OpenDatabase(ref iData.DataAccess, iData.DataSource, Consts.SQLSystemDatabases.Master, _usuario, _password,
           false, _integrated) == 0)
         {
           result = !ExistDatabase(iData.DataAccess, iData.Catalog);
@@ -1320,7 +1320,7 @@ namespace Sage.ClassConversion
       {
         bool _integrated;
 
-        string _usuario = Consts.UserID;
+        string _usuario = Consts.SQLLogins.logic;
         string _password = iData.pwdsage;
 
         _integrated = iData.Integrated;
@@ -1328,14 +1328,14 @@ namespace Sage.ClassConversion
         if (iData.NewDataBase)
         {
           if (Setup.InstallType == Setup.InstallTypeEnum.Client ||
-              (Setup.InstallType == Setup.InstallTypeEnum.Update &&
+              (Setup.InstallType == Setup.InstallTypeEnum.Custom &&
                (!Setup.DataCustom.Database && Setup.DataCustom.Applications)))
           {
             db = iData.Catalog;
           }
           else
           {
-            db = Consts.SQLComparisonDatabase;
+            db = Consts.SQLSystemDatabases.Master;
           }
         }
         else
@@ -1372,7 +1372,7 @@ namespace Sage.ClassConversion
             {
               MessageBox.Show(sAux, Setup.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            if (Abort && (Setup.InstallMode == Setup.InstallModeEnum.Create))
+            if (Abort && (Setup.InstallMode == Setup.InstallModeEnum.New))
               rValue = (int)Consts.SQLError.SQLWrongConfiguration;
           }
         }
@@ -1433,7 +1433,7 @@ namespace Sage.ClassConversion
             sConn.IntegratedSecurity = true;
 
           sConn.ApplicationName = System.Windows.Forms.Application.ProductName ?? "";
-          sConn.ConnectTimeout = Consts.ConnectionTimeout;
+          sConn.ConnectTimeout = Consts.SQLProperties.ConnectionTimeout;
 
           pCon.ConnectionString = sConn.ConnectionString;
         }
@@ -1769,7 +1769,7 @@ namespace Sage.ClassConversion
         {
           StackErrorCollection.AddInformation("Comprobando si hay conexiones activas en " + data.DataSource + "." + data.Catalog);
 
-          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.UserID, data.pwdsage, false, false) == 0)
+          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.SQLLogins.logic, data.pwdsage, false, false) == 0)
           {
             // Rows from the installer's own process are excluded by host process id. Only rows
             // with a host name are listed, one per line, as "host | program | login time".
@@ -1845,7 +1845,7 @@ namespace Sage.ClassConversion
       try
       {
         if ((Setup.InstallType == Setup.InstallTypeEnum.Server) ||
-            (Setup.InstallType == Setup.InstallTypeEnum.Update && Setup.DataCustom.Database))
+            (Setup.InstallType == Setup.InstallTypeEnum.Custom && Setup.DataCustom.Database))
         {
           if (CheckActiveUsers(ref sMessage, ref sServer))
           {
@@ -2098,7 +2098,7 @@ namespace Sage.ClassConversion
         sbSQL.AppendLine("    set @startDate = getDate()");
         sbSQL.AppendLine("    set @endDate = getDate()");
         // An endless loop. Each DoConversion_RunTask block ends with a time check that breaks out
-        // once the elapsed minutes pass Consts.CleanDataMinutes. Because only the inner break
+        // once the elapsed minutes pass Consts.Requires.DurationSQL. Because only the inner break
         // exists, a run shorter than that limit repeats all four scans.
         sbSQL.AppendLine("    while (1 = 1)");
         sbSQL.AppendLine("    begin");
@@ -2158,7 +2158,7 @@ namespace Sage.ClassConversion
         // same limit.
         if (ex.Number == -2)
         {
-          if (dataAccess.Timeout == Consts.SQLConversionTimeoutDefault)
+          if (dataAccess.Timeout == Consts.SQLProperties.DefaultTimeout)
             dataAccess.Timeout = 3600 * 3;
           else if (dataAccess.Timeout == (3600 * 3))
             dataAccess.Timeout = 3600 * 6;
@@ -2205,7 +2205,7 @@ namespace Sage.ClassConversion
       {
         if (ex.Number == -2)
         {
-          if (dataAccess.Timeout == Consts.SQLConversionTimeoutDefault)
+          if (dataAccess.Timeout == Consts.SQLProperties.DefaultTimeout)
             dataAccess.Timeout = 3600 * 3;
           else if (dataAccess.Timeout == (3600 * 3))
             dataAccess.Timeout = 3600 * 6;
@@ -2343,15 +2343,15 @@ namespace Sage.ClassConversion
       sqlCommand.AppendLine();
       sqlCommand.AppendLine(tabAux + "set @endDate = getDate()");
       // Only the hour and minute parts of the elapsed time are used. The break fires when under an
-      // hour has passed and the minutes exceed Consts.CleanDataMinutes.
-      sqlCommand.AppendLine(tabAux + "if datepart(hh, @endDate - @startDate) < 1 and datepart(mi, @endDate - @startDate) > " + Consts.CleanDataMinutes.ToString());
+      // hour has passed and the minutes exceed Consts.Requires.DurationSQL.
+      sqlCommand.AppendLine(tabAux + "if datepart(hh, @endDate - @startDate) < 1 and datepart(mi, @endDate - @startDate) > " + Consts.Requires.DurationSQL.ToString());
       sqlCommand.AppendLine(tabAux + "  break;");
     }
 
     /// <summary>
     /// Runs the maintenance steps in order: clean tables, review indexes, shrink. A step that
     /// completes sets its flag and restarts the loop, so the time and cancel checks run between
-    /// steps. The loop only ends when Consts.CleanDataTotalHours have passed since startDate, or
+    /// steps. The loop only ends when Consts.Requires.Duration have passed since startDate, or
     /// when the install is cancelled.
     /// </summary>
     public static void DoConversion_Actions(Sage.ClassConversion.Data.DataAccess dataAccess, DateTime startDate)
@@ -2367,7 +2367,7 @@ namespace Sage.ClassConversion
           DateTime newDateAux = DateTime.Now;
           // startDate comes from the caller, so time already spent before this call counts toward
           // the limit.
-          if (newDateAux.Subtract(startDate).TotalHours >= Consts.CleanDataTotalHours)
+          if (newDateAux.Subtract(startDate).TotalHours >= Consts.Requires.Duration)
           {
             break;
           }
@@ -2442,7 +2442,7 @@ namespace Sage.ClassConversion
         foreach (System.Data.DataRow tableRow in dataSet.Tables[0].Rows)
         {
           DateTime newDateAux = DateTime.Now;
-          if (newDateAux.Subtract(startDate).TotalHours >= Consts.CleanDataTotalHours)
+          if (newDateAux.Subtract(startDate).TotalHours >= Consts.Requires.Duration)
           {
             return;
           }
@@ -2685,7 +2685,7 @@ namespace Sage.ClassConversion
         foreach (System.Data.DataRow tableRow in dataSet.Tables[0].Rows)
         {
           DateTime newDateAux = DateTime.Now;
-          if (newDateAux.Subtract(startDate).TotalHours >= Consts.CleanDataTotalHours)
+          if (newDateAux.Subtract(startDate).TotalHours >= Consts.Requires.Duration)
           {
             return;
           }
@@ -2765,10 +2765,10 @@ namespace Sage.ClassConversion
             return;
 
           if (!string.IsNullOrEmpty(textAux))
-            Sage.License.Common.LogicClass.Crypt.Encrypt(textAux, Consts.KeyCryptLicenses);
+            Sage.License.Common.LogicClass.Crypt.Encrypt(textAux, lKeysLC.PublicKey);
 
           if (!string.IsNullOrEmpty(dataAux))
-            Sage.License.Common.LogicClass.Crypt.Encrypt(dataAux, Consts.KeyCryptLicenses);
+            Sage.License.Common.LogicClass.Crypt.Encrypt(dataAux, lKeysLC.PublicKey);
         }
       }
       catch
@@ -3410,7 +3410,7 @@ namespace Sage.ClassConversion
       {
         try
         {
-          if (string.Compare(sTypeRegister, Consts.RegisterComDll, true) == 0)
+          if (string.Compare(sTypeRegister, Consts.MacroRegister.DllSelfRegister, true) == 0)
           {
             if (_NumberErrors < Convert.ToInt16(Setup.RetryErrors / 2))
             {
@@ -3430,7 +3430,7 @@ namespace Sage.ClassConversion
               returnValue = ExecuteProcess(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "regsvr32.exe"), sParam, false, true, true);
             }
           }
-          else if (string.Compare(sTypeRegister, Consts.RegisterNetDll, true) == 0)
+          else if (string.Compare(sTypeRegister, Consts.MacroRegister.NetDllSelfRegister, true) == 0)
           {
             string sParam = (bRegister ? "/s /tlb /codebase " : "/s /u /tlb ") + "\"" + sFileTarjet + "\"";
 
@@ -3456,7 +3456,7 @@ namespace Sage.ClassConversion
             else
               returnValue = ExecuteProcess(sPathEXE, sParam, false, true, true);
           }
-          else if (string.Compare(sTypeRegister, Consts.RegisterExe, true) == 0)
+          else if (string.Compare(sTypeRegister, Consts.MacroRegister.ExeSelfRegister, true) == 0)
           {
             if (bRegister)
             {
@@ -3467,15 +3467,15 @@ namespace Sage.ClassConversion
             // Executables always report success, even when /REGSERVER fails or on unregister.
             returnValue = true;
           }
-          else if (string.Compare(sTypeRegister, Consts.RegisterTlb, true) == 0)
+          else if (string.Compare(sTypeRegister, Consts.MacroRegister.TlbRegister, true) == 0)
           {
             returnValue = true;
           }
-          else if (string.Compare(sTypeRegister, Consts.RegisterRemote, true) == 0)
+          else if (string.Compare(sTypeRegister, Consts.MacroRegister.RemoteRegister, true) == 0)
           {
             returnValue = true;
           }
-          else if (string.Compare(sTypeRegister, Consts.RegisterVbl, true) == 0)
+          else if (string.Compare(sTypeRegister, Consts.MacroRegister.VblRegister, true) == 0)
           {
             returnValue = true;
           }
@@ -3626,7 +3626,7 @@ namespace Sage.ClassConversion
         {
           result = true;
           license = new Sage.ERP.ERPLic.ERPLic();
-          string key = Sage.License.Common.LogicClass.Crypt.Encrypt(license.Key, Consts.KeyCryptLicenses);
+          string key = Sage.License.Common.LogicClass.Crypt.Encrypt(license.Key, lKeysLC.PublicKey);
           license.Initialize(key);
         }
 
@@ -3690,7 +3690,7 @@ namespace Sage.ClassConversion
         zipInstall.Extract(Path.GetTempPath(), (byte)2, "Version.ini", null);
         if (File.Exists(fileVersionInI))
         {
-          fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.License.Service, "Version");
+          fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.License.ServiceName, "Version");
         }
       }
       catch
@@ -3793,7 +3793,7 @@ namespace Sage.ClassConversion
           fileVersionInI = Path.Combine(sPath, "Version.ini");
           if (File.Exists(fileVersionInI))
           {
-            fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.License.Service, "Version");
+            fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.License.ServiceName, "Version");
           }
 
           string versionInstall = GetLicenseServerVersion2Install(fileZip);
@@ -3805,7 +3805,7 @@ namespace Sage.ClassConversion
 
           if (!bUpdateServer)
           {
-            sController = GetService(servername, Consts.License.Service);
+            sController = GetService(servername, Consts.License.ServiceName);
             if (sController != null)
             {
               if (sController.Status != ServiceControllerStatus.Running)
@@ -3828,10 +3828,10 @@ namespace Sage.ClassConversion
           }
           sPathDotNetInstall = Path.Combine(sPathDotNetInstall, "v2.0.50727\\installutil.exe");
 
-          string fileService = Path.Combine(sPath, Consts.License.Exe);
+          string fileService = Path.Combine(sPath, Consts.Files.LicenseService);
 
-          ExecuteProcess("net", "stop \"" + Consts.License.Service + "\"", false, true, false);
-          sController = GetService(servername, Consts.License.Service);
+          ExecuteProcess("net", "stop \"" + Consts.License.ServiceName + "\"", false, true, false);
+          sController = GetService(servername, Consts.License.ServiceName);
           if (sController != null)
           {
             DateTime sDate = DateTime.Now.AddMinutes(1);
@@ -3842,7 +3842,7 @@ namespace Sage.ClassConversion
             {
               if (DateTime.Now >= sDate)
               {
-                sError = string.Format("No se ha podido detener {0}. Revise la instalación del servicio.", Consts.License.Service);
+                sError = string.Format("No se ha podido detener {0}. Revise la instalación del servicio.", Consts.License.ServiceName);
                 StackErrorCollection.AddWarning(Setup.InstallProcessEnum.Install, 0, sError, false);
                 break;
               }
@@ -3893,19 +3893,19 @@ namespace Sage.ClassConversion
           sw.Dispose();
           sw = null;
 
-          ExecuteProcess("net", "start \"" + Consts.License.Service + "\"", false, true, false);
-          sController = GetService(servername, Consts.License.Service);
+          ExecuteProcess("net", "start \"" + Consts.License.ServiceName + "\"", false, true, false);
+          sController = GetService(servername, Consts.License.ServiceName);
           if (sController != null)
           {
             if (sController.Status != ServiceControllerStatus.Running)
             {
-              sError = string.Format("No se ha podido iniciar {0}. Revise la instalación del servicio.", Consts.License.Service);
+              sError = string.Format("No se ha podido iniciar {0}. Revise la instalación del servicio.", Consts.License.ServiceName);
               StackErrorCollection.AddWarning(Setup.InstallProcessEnum.Install, 0, sError, false);
             }
           }
           else
           {
-            sError = string.Format("No se ha podido instalar {0}. Revise la instalación del servicio.", Consts.License.Service);
+            sError = string.Format("No se ha podido instalar {0}. Revise la instalación del servicio.", Consts.License.ServiceName);
             throw new Exception(sError);
           }
           sController = null;
@@ -3973,7 +3973,7 @@ namespace Sage.ClassConversion
           fileVersionInI = Path.Combine(sPath, "Version.ini");
           if (File.Exists(fileVersionInI))
           {
-            fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.Search.Service, "Version");
+            fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.SageSearch.ServiceName, "Version");
           }
 
           string fileVersionInstall2 = Path.Combine(Path.GetTempPath(), "Version.ini");
@@ -3982,7 +3982,7 @@ namespace Sage.ClassConversion
           string versionInstall = "";
           if (File.Exists(fileVersionInstall2))
           {
-            versionInstall = IniFiles.IniGet(fileVersionInstall2, Consts.Search.Service, "Version");
+            versionInstall = IniFiles.IniGet(fileVersionInstall2, Consts.SageSearch.ServiceName, "Version");
             try
             {
               File.Delete(fileVersionInstall2);
@@ -3997,7 +3997,7 @@ namespace Sage.ClassConversion
 
           if (!bUpdateServer)
           {
-            sController = GetService(servername, Consts.Search.Service);
+            sController = GetService(servername, Consts.SageSearch.ServiceName);
             if (sController != null)
             {
               if (sController.Status != ServiceControllerStatus.Running)
@@ -4020,10 +4020,10 @@ namespace Sage.ClassConversion
           }
           sPathDotNetInstall = Path.Combine(GetNetFrameworkInstallRoot(), "v2.0.50727\\installutil.exe");
 
-          string fileService = Path.Combine(sPath, Consts.Search.Exe);
+          string fileService = Path.Combine(sPath, Consts.Files.SearchService);
 
-          ExecuteProcess("net", "stop \"" + Consts.Search.Service + "\"", false, true, false);
-          sController = GetService(servername, Consts.Search.Service);
+          ExecuteProcess("net", "stop \"" + Consts.SageSearch.ServiceName + "\"", false, true, false);
+          sController = GetService(servername, Consts.SageSearch.ServiceName);
           if (sController != null)
           {
             DateTime sDate = DateTime.Now.AddMinutes(1);
@@ -4031,7 +4031,7 @@ namespace Sage.ClassConversion
             {
               if (DateTime.Now >= sDate)
               {
-                sError = string.Format("No se ha podido detener {0}. Revise la instalación del servicio.", Consts.Search.Service);
+                sError = string.Format("No se ha podido detener {0}. Revise la instalación del servicio.", Consts.SageSearch.ServiceName);
                 StackErrorCollection.AddWarning(Setup.InstallProcessEnum.Install, 0, sError, false);
                 break;
               }
@@ -4057,19 +4057,19 @@ namespace Sage.ClassConversion
 
           ExecuteProcess(sPathDotNetInstall, "\"" + fileService + "\"", false, true, false);
 
-          ExecuteProcess("net", "start \"" + Consts.Search.Service + "\"", false, true, false);
-          sController = GetService(servername, Consts.Search.Service);
+          ExecuteProcess("net", "start \"" + Consts.SageSearch.ServiceName + "\"", false, true, false);
+          sController = GetService(servername, Consts.SageSearch.ServiceName);
           if (sController != null)
           {
             if (sController.Status != ServiceControllerStatus.Running)
             {
-              sError = string.Format("No se ha podido iniciar {0}. Revise la instalación del servicio.", Consts.Search.Service);
+              sError = string.Format("No se ha podido iniciar {0}. Revise la instalación del servicio.", Consts.SageSearch.ServiceName);
               StackErrorCollection.AddWarning(Setup.InstallProcessEnum.Install, 0, sError, false);
             }
           }
           else
           {
-            sError = string.Format("No se ha podido instalar {0}.", Consts.Search.Service);
+            sError = string.Format("No se ha podido instalar {0}.", Consts.SageSearch.ServiceName);
             throw new Exception(sError);
           }
           sController = null;
@@ -4155,7 +4155,7 @@ namespace Sage.ClassConversion
       {
         if (!data.NewDataBase)
         {
-          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.UserID, data.pwdsage, false, (data.Integrated || Setup.ASP)) == 0)
+          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.SQLLogins.logic, data.pwdsage, false, (data.Integrated || Setup.ASP)) == 0)
           {
             string sql = "SELECT sysPassword FROM lsysUsuarios WHERE sysUsuario = 1";
             dataReader = data.DataAccess.ExecuteReader(sql);
@@ -4236,7 +4236,7 @@ namespace Sage.ClassConversion
       {
         if (!data.NewDataBase)
         {
-          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.UserID, data.pwdsage, false, (data.Integrated || Setup.ASP)) == 0)
+          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.SQLLogins.logic, data.pwdsage, false, (data.Integrated || Setup.ASP)) == 0)
           {
             // CREA LA VALIDACIÓN DE LA BASE DE DATOS
             StringBuilder sbSQL = new StringBuilder();
@@ -4310,8 +4310,8 @@ namespace Sage.ClassConversion
           if (string.IsNullOrEmpty(vAux))
             vAux = "0.0";
           v = new Version(vAux);
-          if (v.CompareTo(new Version(Consts.VersionToConvert)) < 0)
-            throw new Exception(string.Format("Se requiere tener instalada la versión {0} en la base de datos [{1}].", Consts.VersionToConvert, item.Catalog));
+          if (v.CompareTo(new Version(Consts.Requires.Version)) < 0)
+            throw new Exception(string.Format("Se requiere tener instalada la versión {0} en la base de datos [{1}].", Consts.Requires.Version, item.Catalog));
         }
 
         bReturn = true;
@@ -4337,7 +4337,7 @@ namespace Sage.ClassConversion
       {
         if (!data.NewDataBase)
         {
-          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.UserID, data.pwdsage, false, (data.Integrated || Setup.ASP)) == 0)
+          if (OpenDatabase(ref data.DataAccess, data.DataSource, data.Catalog, Consts.SQLLogins.logic, data.pwdsage, false, (data.Integrated || Setup.ASP)) == 0)
           {
             string sql = "SELECT sysContenidoIni FROM lsysIni WHERE sysUsuario = 0 AND sysGrupo = 0 AND sysFicheroIni = 'General' AND sysSeccion = 'InstalarVersion' AND sysItem = 'VersionActual'";
             dataReader = data.DataAccess.ExecuteReader(sql);

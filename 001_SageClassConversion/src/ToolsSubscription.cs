@@ -227,7 +227,7 @@ namespace Sage.ClassConversion
                 // The 260-character buffer is MAX_PATH. The shortcut goes to <common
                 // programs>\<parentFolder>\Suscripciones.
                 StringBuilder sb = new StringBuilder(260);
-                Tools.SHGetSpecialFolderPath(IntPtr.Zero, sb, Tools.CSIDL_COMMON_PROGRAMS, false);
+                Tools.SHGetSpecialFolderPath(IntPtr.Zero, sb, Tools.CSIDL_ALLUSERSPROGRAMS, false);
                 string shortcutFolder = sb.ToString();
                 shortcutFolder = Path.Combine(shortcutFolder, parentFolder);
                 shortcutFolder = Path.Combine(shortcutFolder, SubscriptionShortcutFolder);

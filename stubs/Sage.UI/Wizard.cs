@@ -1,0 +1,154 @@
+// Sustituto del marco de asistentes Sage.UI (no disponible): un formulario con páginas y una
+// barra de botones inferior, escrito a partir del uso que hacen las páginas del programa.
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Sage.UI
+{
+	[Flags]
+	public enum WizardButtons
+	{
+		None = 0,
+		Back = 1,
+		Next = 2,
+		Finish = 4,
+		Cancel = 8,
+		Install = 16,
+		Left = Back,
+		Right = Next
+	}
+
+	public class WizardPageEventArgs : CancelEventArgs
+	{
+		public string NewPage { get; set; }
+	}
+
+	public delegate void WizardPageEventHandler(object sender, WizardPageEventArgs e);
+
+	public class WizardPage : UserControl
+	{
+		public event CancelEventHandler SetActive;
+		public event CancelEventHandler WizardCancel;
+		public event CancelEventHandler WizardFinish;
+		public event WizardPageEventHandler WizardNext;
+		public event WizardPageEventHandler WizardBack;
+		public event WizardPageEventHandler WizardInstall;
+
+		public void SetWizardButtons(WizardButtons buttons)
+		{
+			FormWizard wizard = ParentForm as FormWizard;
+			if (wizard != null)
+				wizard.SetButtons(buttons);
+		}
+
+		public void SetActivePage(string name)
+		{
+			FormWizard wizard = ParentForm as FormWizard;
+			if (wizard != null)
+				wizard.ActivatePage(wizard.FindPage(name));
+		}
+
+		internal void Raise(WizardButtons button, CancelEventArgs e)
+		{
+			CancelEventHandler handler = button == WizardButtons.Cancel ? WizardCancel : button == WizardButtons.Finish ? WizardFinish : button == WizardButtons.None ? SetActive : null;
+			WizardPageEventHandler move = button == WizardButtons.Next ? WizardNext : button == WizardButtons.Back ? WizardBack : button == WizardButtons.Install ? WizardInstall : null;
+			if (handler != null)
+				handler(this, e);
+			if (move != null)
+				move(this, (WizardPageEventArgs) e);
+		}
+	}
+
+	public class FormWizard : Form
+	{
+		private readonly List<WizardPage> _pages = new List<WizardPage>();
+		private readonly Dictionary<WizardButtons, Button> _buttons = new Dictionary<WizardButtons, Button>();
+		private readonly Panel _bar = new Panel();
+		private WizardPage _active;
+
+		public FormWizard()
+		{
+			_bar.Dock = DockStyle.Bottom;
+			_bar.Height = 57;
+			int left = 708 - 5 * 88 - 12;
+			foreach (KeyValuePair<WizardButtons, string> b in new Dictionary<WizardButtons, string> { { WizardButtons.Back, "< Atrás" }, { WizardButtons.Next, "Siguiente >" }, { WizardButtons.Install, "Instalar" }, { WizardButtons.Finish, "Finalizar" }, { WizardButtons.Cancel, "Cancelar" } })
+			{
+				WizardButtons which = b.Key;
+				Button button = new Button { Text = b.Value, Name = which + "Button", Size = new Size(82, 26), Location = new Point(left, 16), Visible = false };
+				button.Click += (s, e) => Press(which);
+				_buttons[which] = button;
+				_bar.Controls.Add(button);
+				left += 88;
+			}
+			Controls.Add(_bar);
+		}
+
+		public List<WizardPage> Pages
+		{
+			get { return _pages; }
+		}
+
+		protected override void OnLoad(EventArgs e)
+		{
+			foreach (WizardPage page in _pages)
+			{
+				page.Visible = false;
+				page.Location = Point.Empty;
+				page.Size = new Size(ClientSize.Width, ClientSize.Height - _bar.Height);
+				Controls.Add(page);
+			}
+			base.OnLoad(e);
+			if (_pages.Count > 0)
+				ActivatePage(_pages[0]);
+		}
+
+		internal WizardPage FindPage(string name)
+		{
+			return _pages.Find(p => string.Compare(p.Name, name, true) == 0);
+		}
+
+		internal void SetButtons(WizardButtons buttons)
+		{
+			foreach (KeyValuePair<WizardButtons, Button> b in _buttons)
+				b.Value.Visible = b.Value.Enabled = (buttons & b.Key) != 0;
+		}
+
+		internal void ActivatePage(WizardPage page)
+		{
+			if (page == null)
+				return;
+			if (_active != null && _active != page)
+				_active.Visible = false;
+			_active = page;
+			page.Visible = true;
+			page.Raise(WizardButtons.None, new CancelEventArgs());
+		}
+
+		private void Press(WizardButtons button)
+		{
+			WizardPage page = _active;
+			if (page == null)
+				return;
+			if (button == WizardButtons.Cancel || button == WizardButtons.Finish)
+			{
+				CancelEventArgs e = new CancelEventArgs();
+				page.Raise(button, e);
+				if (!e.Cancel)
+					Close();
+				return;
+			}
+			WizardPageEventArgs args = new WizardPageEventArgs();
+			page.Raise(button, args);
+			if (args.Cancel)
+				return;
+			int index = _pages.IndexOf(page) + (button == WizardButtons.Back ? -1 : 1);
+			if (args.NewPage != null)
+				ActivatePage(FindPage(args.NewPage));
+			else if (index >= 0 && index < _pages.Count)
+				ActivatePage(_pages[index]);
+		}
+	}
+}
