@@ -674,6 +674,7 @@ namespace Sage.ClassConversion
             this.installLicenseFileImage.TabIndex = 45;
             this.installLicenseFileImage.TabStop = false;
             this.installLicenseFileImage.Visible = false;
+            this.installLicenseFileImage.Click += new System.EventHandler(this.installLicenseFileImage_Click);
             // 
             // installLicenseAdvanced
             // 

@@ -320,9 +320,7 @@ namespace Sage.ClassConversion
                 // Tools.SendMail receives as its flag.
                 mAutentication = this.autenticationCheckBox.Checked;
 
-                // mAddressFrom is passed twice to Tools.SendMail, and the sAddress argument is not
-                // forwarded here.
-                if (Tools.SendMail(sSubject, sBody, mAddressFrom, sFiles, mAddressFrom, mHost, mPort, mAutentication, mUser, mPassword))
+                if (Tools.SendMail(sSubject, sBody, sAddress, sFiles, mAddressFrom, mHost, mPort, mAutentication, mUser, mPassword))
                 {
                     bReturn = true;
                 }

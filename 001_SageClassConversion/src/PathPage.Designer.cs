@@ -467,6 +467,7 @@ namespace Sage.ClassConversion
             this.installPathTempTextBox.Name = "installPathTempTextBox";
             this.installPathTempTextBox.Size = new System.Drawing.Size(420, 23);
             this.installPathTempTextBox.TabIndex = 10;
+            this.installPathTempTextBox.Validating += new System.ComponentModel.CancelEventHandler(this.installPathTempTextBox_Validating);
             // 
             // installPathTempButton
             // 
@@ -477,6 +478,11 @@ namespace Sage.ClassConversion
             this.installPathTempButton.TabIndex = 11;
             this.installPathTempButton.Text = "...";
             this.installPathTempButton.UseVisualStyleBackColor = true;
+            this.installPathTempButton.Click += new System.EventHandler(this.installPathTempButton_Click);
+            // 
+            // toolTip
+            // 
+            this.toolTip.Popup += new System.Windows.Forms.PopupEventHandler(this.toolTip_Popup);
             // 
             // installPathTempLabel
             // 

@@ -157,7 +157,7 @@ namespace Sage.ClassConversion
             installPathSharedTextBox.Text = Setup.PathShared.Path;
             installPathTempTextBox.Text = Setup.PathTemp.Path;
             Tools.SetSize(installPathSizeFree, installPathTextBox.Text, Setup.PathApplication.Size, installPathgroupBox, installPathgroupBoxSize, false);
-            Tools.SetSize(installPathSharedSizeFree, installPathSharedTextBox.Text, Setup.PathDatabase.Size, installPathSharedgroupBox, installPathSharedgroupBoxSize, false);
+            Tools.SetSize(installPathSharedSizeFree, installPathSharedTextBox.Text, Setup.PathShared.Size, installPathSharedgroupBox, installPathSharedgroupBoxSize, false);
             Tools.SetSize(installPathTempSizeFree, installPathTempTextBox.Text, Setup.PathTemp.Size, installPathTempgroupBox, installPathTempgroupBoxSize, false);
         }
 

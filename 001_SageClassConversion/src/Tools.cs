@@ -766,6 +766,7 @@ namespace Sage.ClassConversion
       bool returnvalue = false;
 
       dLicense.License = null;
+      _lastErrorCheckLicense = null;
 
       try
       {
@@ -796,6 +797,7 @@ namespace Sage.ClassConversion
       {
         returnvalue = false;
         dLicense.License = null;
+        _lastErrorCheckLicense = ex;
 
         string sError = "Comprobar licencias. " + ex.Message;
 
