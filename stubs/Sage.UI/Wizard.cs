@@ -72,7 +72,7 @@ namespace Sage.UI
 		public FormWizard()
 		{
 			_bar.Dock = DockStyle.Bottom;
-			_bar.Height = 57;
+			_bar.Size = new Size(708, 57);
 			int left = 708 - 5 * 88 - 12;
 			foreach (KeyValuePair<WizardButtons, string> b in new Dictionary<WizardButtons, string> { { WizardButtons.Back, "< Atrás" }, { WizardButtons.Next, "Siguiente >" }, { WizardButtons.Install, "Instalar" }, { WizardButtons.Finish, "Finalizar" }, { WizardButtons.Cancel, "Cancelar" } })
 			{
@@ -93,11 +93,20 @@ namespace Sage.UI
 
 		protected override void OnLoad(EventArgs e)
 		{
+			// El área de páginas crece hasta que caben los controles de todas ellas (otras fuentes
+			// escalan las páginas).
+			Size size = new Size(ClientSize.Width, ClientSize.Height - _bar.Height);
+			foreach (WizardPage page in _pages)
+				foreach (Control control in page.Controls)
+					size = new Size(Math.Max(size.Width, control.Right + 12), Math.Max(size.Height, control.Bottom + 8));
+			foreach (Button button in _buttons.Values)
+				button.Left += size.Width - ClientSize.Width;
+			ClientSize = new Size(size.Width, size.Height + _bar.Height);
 			foreach (WizardPage page in _pages)
 			{
 				page.Visible = false;
 				page.Location = Point.Empty;
-				page.Size = new Size(ClientSize.Width, ClientSize.Height - _bar.Height);
+				page.Size = size;
 				Controls.Add(page);
 			}
 			base.OnLoad(e);
