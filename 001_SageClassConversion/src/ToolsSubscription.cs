@@ -53,7 +53,7 @@ namespace Sage.ClassConversion
             get
             {
                 // For example, "C:\Setup" gives "C:\Setup\Requirements\SageSubscriptions.zip".
-                return Path.Combine(_currentPath, @"Requirements\" + SubscriptionZip);
+                return Path.Combine(_currentPath, Path.Combine(Consts.Paths.Requirements, SubscriptionZip));
             }
         }
 

@@ -74,10 +74,11 @@ namespace Sage.UI
 			_bar.Dock = DockStyle.Bottom;
 			_bar.Size = new Size(708, 57);
 			int left = 708 - 5 * 88 - 12;
+			string[] names = { "Back", "Next", "Install", "Finish", "Cancel" };
 			foreach (KeyValuePair<WizardButtons, string> b in new Dictionary<WizardButtons, string> { { WizardButtons.Back, "< Atrás" }, { WizardButtons.Next, "Siguiente >" }, { WizardButtons.Install, "Instalar" }, { WizardButtons.Finish, "Finalizar" }, { WizardButtons.Cancel, "Cancelar" } })
 			{
 				WizardButtons which = b.Key;
-				Button button = new Button { Text = b.Value, Name = which + "Button", Size = new Size(82, 26), Location = new Point(left, 16), Visible = false };
+				Button button = new Button { Text = b.Value, Name = names[_buttons.Count] + "Button", Size = new Size(82, 26), Location = new Point(left, 16), Visible = false };
 				button.Click += (s, e) => Press(which);
 				_buttons[which] = button;
 				_bar.Controls.Add(button);
@@ -112,6 +113,12 @@ namespace Sage.UI
 			base.OnLoad(e);
 			if (_pages.Count > 0)
 				ActivatePage(_pages[0]);
+		}
+
+		// Al cerrar la ventana sólo se valida el control activo, como en Windows, no todas las páginas
+		public override bool ValidateChildren()
+		{
+			return Validate();
 		}
 
 		internal WizardPage FindPage(string name)

@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using Sage.ClassConversion;
+using Sage.UI;
+using Xunit;
+using static Sage.Tests.Harness;
+
+namespace Sage.Tests
+{
+	public class ProgramTests
+	{
+		[Fact]
+		public void Start_OpensWizardOnFirstPage_WritesLog()
+		{
+			Machine();
+			string caption = null, page = null;
+			Ui(() =>
+			{
+				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+				timer.Tick += (s, e) =>
+				{
+					foreach (Form form in Forms())
+						if (form is SetupWizard && form.Visible && caption == null)
+						{
+							caption = form.Text;
+							page = Active((SetupWizard) form).Name;
+							form.Close();
+						}
+				};
+				timer.Start();
+				Setup.Execute(new string[0]);
+			}, DialogResult.Yes);
+			Assert.Equal("Instalación de Class2Murano", caption);
+			Assert.Equal("PrevPage", page);
+			Assert.Equal(new[] { "¿Desea salir de la instalación?" }, Dialogs);
+			Assert.Contains("Se han cumplido todos los prerrequisitos.", File.ReadAllText(StackErrorCollection.FileName));
+		}
+
+		[Fact]
+		public void PrevPage_PreparedInstallation_PassesEveryCheck()
+		{
+			Machine();
+			Ui(() =>
+			{
+				SetupWizard wizard = Wizard();
+				Assert.Equal("Se han cumplido todos los prerrequisitos.", Find<Label>(wizard, "label1").Text);
+				Assert.False(Find<LinkLabel>(wizard, "linkLabel1").Visible);
+				Press(wizard, "NextButton");
+				Assert.Equal("CLUFPage", Active(wizard).Name);
+			});
+		}
+
+		[Theory]
+		[InlineData("zip", "label1", "No existe la instalación del sistema de suscripciones", "")]
+		[InlineData("product", "label0", "No se ha detectado una instalación de Logic Class en este equipo.", "Preparar equipo como servidor de servicios")]
+		[InlineData("current", "label0", "Ya tiene instalado Sage Murano en este equipo.", "Convertir otras bases de datos")]
+		[InlineData("registry", "label0", "No existe el archivo de configuración", "Preparar equipo como servidor de servicios")]
+		public void PrevPage_MissingPrerequisite_ShowsMessageAndLink(string fault, string label, string message, string link)
+		{
+			Machine(fault == "product" ? "Contabilidad" : fault == "current" ? "Sage Murano" : "Logic Class");
+			if (fault == "zip")
+				File.Delete(Path.Combine(Installation, "Requirements", "SageSubscriptions.zip"));
+			if (fault == "registry")
+				File.Delete(new Sage.Registry.Tools().RegistryFile);
+			Ui(() =>
+			{
+				SetupWizard wizard = Wizard();
+				Assert.Contains(message, Find<Label>(wizard, label).Text);
+				LinkLabel linkLabel = Find<LinkLabel>(wizard, "linkLabel1");
+				Assert.Equal(link, linkLabel.Visible ? linkLabel.Text : "");
+				Assert.False(Find<Button>(wizard, "NextButton").Visible);
+			});
+		}
+
+		// Recorre PrevPage y CLUFPage (aceptando los términos) hasta InstallTypePage
+		private static void ToInstallType(SetupWizard wizard)
+		{
+			Press(wizard, "NextButton");
+			Find<CheckBox>(wizard, "CLUFCheckBox").Checked = true;
+			Press(wizard, "NextButton");
+		}
+
+		// Instalación personalizada sólo de archivos de aplicación, hasta ServerPage
+		private static void ToServer(SetupWizard wizard)
+		{
+			ToInstallType(wizard);
+			Find<RadioButton>(wizard, "customRadioButton").Checked = true;
+			Press(wizard, "NextButton");
+			Find<CheckBox>(wizard, "filesappCheckBox").Checked = true;
+			Press(wizard, "NextButton");
+			Assert.Equal("PathPage", Active(wizard).Name);
+			Press(wizard, "NextButton");
+			Assert.Equal("ServerPage", Active(wizard).Name);
+		}
+
+		[Fact]
+		public void CLUFPage_TextFromConfiguration_AcceptGatesNext()
+		{
+			Machine();
+			Ui(() =>
+			{
+				SetupWizard wizard = Wizard();
+				Press(wizard, "NextButton");
+				Assert.Equal("Términos de la prueba.", Find<RichTextBox>(wizard, "CLUFRichTextBox").Text);
+				Assert.False(Find<Button>(wizard, "NextButton").Visible);
+				Find<CheckBox>(wizard, "CLUFCheckBox").Checked = true;
+				Press(wizard, "NextButton");
+				Assert.Equal("InstallTypePage", Active(wizard).Name);
+			});
+		}
+
+		[Theory]
+		[InlineData("serverRadioButton", "Server", "PathPage")]
+		[InlineData("customRadioButton", "Custom", "CustomPage")]
+		public void InstallTypePage_StoresTypeAndRoutes(string radio, string type, string next)
+		{
+			Machine();
+			Ui(() =>
+			{
+				SetupWizard wizard = Wizard();
+				ToInstallType(wizard);
+				Find<RadioButton>(wizard, radio).Checked = true;
+				Assert.Equal(type, Setup.InstallType.ToString());
+				Press(wizard, "NextButton");
+				Assert.Equal(next, Active(wizard).Name);
+			}, DialogResult.No);
+		}
+
+		[Fact]
+		public void CustomPage_RefusesNothingChosen_AndDatabaseWithoutApplications()
+		{
+			Machine();
+			Ui(() =>
+			{
+				SetupWizard wizard = Wizard();
+				ToInstallType(wizard);
+				Find<RadioButton>(wizard, "customRadioButton").Checked = true;
+				Press(wizard, "NextButton");
+				Press(wizard, "NextButton");
+				Assert.Equal("CustomPage", Active(wizard).Name);
+				Find<CheckBox>(wizard, "updateBDCheckBox").Checked = true;
+				CheckBox files = Find<CheckBox>(wizard, "filesappCheckBox");
+				Assert.True(files.Checked);
+				files.Checked = false;
+				Assert.True(files.Checked);
+			});
+			Assert.Equal(new[] { "No ha seleccionado ningún elemento a instalar.", "No se permite convertir una base de datos sin instalar los archivos de aplicación." }, Dialogs);
+		}
+
+		[Fact]
+		public void PathPage_ValidatesFolders_SharedSizeRule_ThenMovesOn()
+		{
+			Machine();
+			Ui(() =>
+			{
+				SetupWizard wizard = Wizard();
+				ToInstallType(wizard);
+				Find<RadioButton>(wizard, "serverRadioButton").Checked = true;
+				Setup.PathShared.Size = 0;
+				Setup.PathDatabase.Size = 50;
+				Press(wizard, "NextButton");
+				Assert.Equal("PathPage", Active(wizard).Name);
+				Assert.Equal(System.Drawing.Color.Green, Find<Label>(wizard, "installPathSharedSizeFree").ForeColor);
+				Find<TextBox>(wizard, "installPathTempTextBox").Text = "";
+				Press(wizard, "NextButton");
+				Assert.Equal("PathPage", Active(wizard).Name);
+				Find<TextBox>(wizard, "installPathTempTextBox").Text = Path.Combine(Root, "Temp");
+				Press(wizard, "NextButton");
+				Assert.Equal("ServerPage", Active(wizard).Name);
+			}, DialogResult.OK, DialogResult.Yes);
+			Assert.Equal("Debe informar una carpeta.", Dialogs[0]);
+			Assert.Contains("¿Desea continuar?", Dialogs[1]);
+		}
+	}
+}
