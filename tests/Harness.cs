@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -30,10 +32,21 @@ namespace Sage.Tests
 			get { return Path.GetDirectoryName(typeof(Harness).Assembly.Location); }
 		}
 
-		// Instalación de ejemplo, su registro junto a Sage.Registry.dll y el log abierto
+		// Instalación de ejemplo y su registro junto a Sage.Registry.dll
 		public static void Machine(string product = "Logic Class")
 		{
+			// Estado del programa como en un arranque nuevo: campos estáticos a su valor inicial
 			StackErrorCollection.Close();
+			foreach (Type type in typeof(Setup).Assembly.GetTypes())
+			{
+				if (type.ContainsGenericParameters)
+					continue;
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+					if (!field.IsLiteral)
+						field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+				if (type.TypeInitializer != null)
+					type.TypeInitializer.Invoke(null, null);
+			}
 			if (Directory.Exists(Root))
 				Directory.Delete(Root, true);
 			Write(Path.Combine(Programs, "Logic.exe"), "viejo");
@@ -50,10 +63,9 @@ namespace Sage.Tests
 			File.Delete(Path.Combine(Bin, "SageRegistry." + tools.UserName + ".xml"));
 			File.WriteAllText(tools.RegistryFile, string.Format(
 				"<Registry Name=\"{0}\" Version=\"07.00.000\"><Connection DataSource=\"127.0.0.1,14330\" Catalog=\"EMPRESA\" />" +
-				"<License Server=\"localhost\" Port=\"8888\" /><Paths PathPrograms=\"{1}\" PathServer=\"{2}\" DefaultPathData=\"{1}/../Data\" DefaultPathTemp=\"{1}/../Temp\" />" +
-				"<Application Name=\"Logic Class\" Version=\"07.00.000\" /></Registry>", product, Programs, Path.Combine(Root, "Shared")));
+				"<License Server=\"localhost\" Port=\"8888\" /><Paths PathPrograms=\"{1}\" PathServer=\"{2}\" DefaultPathData=\"{3}\" DefaultPathTemp=\"{4}\" />" +
+				"<Application Name=\"Logic Class\" Version=\"07.00.000\" /></Registry>", product, Programs, Path.Combine(Root, "Shared"), Path.Combine(Root, "Data"), Path.Combine(Root, "Temp")));
 			Environment.CurrentDirectory = Bin;
-			StackErrorCollection.Open(Path.Combine(Root, "test.log"), true);
 		}
 
 		public static void Write(string fileName, string text)
@@ -129,6 +141,26 @@ namespace Sage.Tests
 			}
 		}
 
+		// Servidor en 127.0.0.1 que atiende cada conexión con serve, en segundo plano
+		public static TcpListener Listen(int port, Action<TcpClient> serve)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+			listener.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					while (true)
+						using (TcpClient client = listener.AcceptTcpClient())
+							serve(client);
+				}
+				catch
+				{
+				}
+			}) { IsBackground = true }.Start();
+			return listener;
+		}
+
 		public static void Pump(int times = 10)
 		{
 			for (int i = 0; i < times; i++)
@@ -148,12 +180,35 @@ namespace Sage.Tests
 			}
 		}
 
-		public static SetupWizard Wizard()
+		// Arranca el programa con Setup.Execute y, con el asistente a la vista, ejecuta el escenario;
+		// después cierra el asistente sin preguntas.
+		public static void Run(Action<SetupWizard> scenario, params DialogResult[] answers)
 		{
-			SetupWizard wizard = new SetupWizard();
-			wizard.Show();
-			Pump();
-			return wizard;
+			Exception error = null;
+			Ui(() =>
+			{
+				System.Windows.Forms.Timer start = new System.Windows.Forms.Timer { Interval = 100 };
+				start.Tick += (s, e) =>
+				{
+					SetupWizard wizard = (SetupWizard) Forms().Find(f => f is SetupWizard && f.Visible);
+					if (wizard == null)
+						return;
+					start.Stop();
+					try
+					{
+						scenario(wizard);
+					}
+					catch (Exception ex)
+					{
+						error = ex;
+					}
+					wizard.Dispose();
+				};
+				start.Start();
+				Setup.Execute(new string[0]);
+			}, answers);
+			if (error != null)
+				ExceptionDispatchInfo.Capture(error).Throw();
 		}
 
 		public static WizardPage Active(SetupWizard wizard)

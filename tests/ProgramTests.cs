@@ -48,9 +48,8 @@ namespace Sage.Tests
 		public void PrevPage_PreparedInstallation_PassesEveryCheck()
 		{
 			Machine();
-			Ui(() =>
+			Run(wizard =>
 			{
-				SetupWizard wizard = Wizard();
 				Assert.Equal("Se han cumplido todos los prerrequisitos.", Find<Label>(wizard, "label1").Text);
 				Assert.False(Find<LinkLabel>(wizard, "linkLabel1").Visible);
 				Press(wizard, "NextButton");
@@ -70,9 +69,8 @@ namespace Sage.Tests
 				File.Delete(Path.Combine(Installation, "Requirements", "SageSubscriptions.zip"));
 			if (fault == "registry")
 				File.Delete(new Sage.Registry.Tools().RegistryFile);
-			Ui(() =>
+			Run(wizard =>
 			{
-				SetupWizard wizard = Wizard();
 				Assert.Contains(message, Find<Label>(wizard, label).Text);
 				LinkLabel linkLabel = Find<LinkLabel>(wizard, "linkLabel1");
 				Assert.Equal(link, linkLabel.Visible ? linkLabel.Text : "");
@@ -105,9 +103,8 @@ namespace Sage.Tests
 		public void CLUFPage_TextFromConfiguration_AcceptGatesNext()
 		{
 			Machine();
-			Ui(() =>
+			Run(wizard =>
 			{
-				SetupWizard wizard = Wizard();
 				Press(wizard, "NextButton");
 				Assert.Equal("Términos de la prueba.", Find<RichTextBox>(wizard, "CLUFRichTextBox").Text);
 				Assert.False(Find<Button>(wizard, "NextButton").Visible);
@@ -123,9 +120,8 @@ namespace Sage.Tests
 		public void InstallTypePage_StoresTypeAndRoutes(string radio, string type, string next)
 		{
 			Machine();
-			Ui(() =>
+			Run(wizard =>
 			{
-				SetupWizard wizard = Wizard();
 				ToInstallType(wizard);
 				Find<RadioButton>(wizard, radio).Checked = true;
 				Assert.Equal(type, Setup.InstallType.ToString());
@@ -138,9 +134,8 @@ namespace Sage.Tests
 		public void CustomPage_RefusesNothingChosen_AndDatabaseWithoutApplications()
 		{
 			Machine();
-			Ui(() =>
+			Run(wizard =>
 			{
-				SetupWizard wizard = Wizard();
 				ToInstallType(wizard);
 				Find<RadioButton>(wizard, "customRadioButton").Checked = true;
 				Press(wizard, "NextButton");
@@ -159,9 +154,8 @@ namespace Sage.Tests
 		public void PathPage_ValidatesFolders_SharedSizeRule_ThenMovesOn()
 		{
 			Machine();
-			Ui(() =>
+			Run(wizard =>
 			{
-				SetupWizard wizard = Wizard();
 				ToInstallType(wizard);
 				Find<RadioButton>(wizard, "serverRadioButton").Checked = true;
 				Setup.PathShared.Size = 0;
@@ -178,6 +172,107 @@ namespace Sage.Tests
 			}, DialogResult.OK, DialogResult.Yes);
 			Assert.Equal("Debe informar una carpeta.", Dialogs[0]);
 			Assert.Contains("¿Desea continuar?", Dialogs[1]);
+		}
+	
+		[Fact]
+		public void ServerPage_UnreachableServer_StaysWithMessage()
+		{
+			Machine();
+			TcpListener sql = Listen(14330, client => { });
+			try
+			{
+				Run(wizard =>
+				{
+					ToInstallType(wizard);
+					Find<RadioButton>(wizard, "serverRadioButton").Checked = true;
+					Press(wizard, "NextButton");
+					Press(wizard, "NextButton");
+					Press(wizard, "NextButton");
+					Assert.Equal("ServerPage", Active(wizard).Name);
+				}, DialogResult.Yes);
+			}
+			finally
+			{
+				sql.Stop();
+			}
+			Assert.EndsWith("Revise la configuración del servidor SQL Server.\n", Dialogs[1]);
+		}
+
+		// Con el servidor SQL en un puerto que corta la conexión, hasta LicensePage
+		private static void ToLicense(SetupWizard wizard)
+		{
+			ToServer(wizard);
+			Press(wizard, "NextButton");
+			Assert.Equal("LicensePage", Active(wizard).Name);
+		}
+
+		[Fact]
+		public void LicensePage_RefusingServer_OffersToGoOnWithoutLicence()
+		{
+			Machine();
+			TcpListener sql = Listen(14330, client => { });
+			try
+			{
+				Run(wizard =>
+				{
+					ToLicense(wizard);
+					Find<Button>(wizard, "getModuleButton").PerformClick();
+					Press(wizard, "NextButton");
+					Assert.Equal("LicensePage", Active(wizard).Name);
+					Assert.IsType<Sage.License.Common.LicCommonException>(Tools.LastErrorCheckLicense);
+				}, DialogResult.OK, DialogResult.Yes, DialogResult.OK, DialogResult.OK, DialogResult.No);
+			}
+			finally
+			{
+				sql.Stop();
+			}
+			Assert.StartsWith("No se ha podido obtener el módulo.", Dialogs[3]);
+			Assert.StartsWith("Archivo de licencias no encontrado o incorrecto.", Dialogs[4]);
+		}
+
+		[Fact]
+		public void ProgressPage_ApplicationsRun_ReplacesProgramsAndSavesRegistry()
+		{
+			Machine();
+			string subscriptions = Path.Combine(Bin, "Sage", "Subscripciones");
+			if (Directory.Exists(subscriptions))
+				Directory.Delete(subscriptions, true);
+			TcpListener sql = Listen(14330, client => { });
+			string result = null;
+			try
+			{
+				Run(wizard =>
+				{
+					ToLicense(wizard);
+					Press(wizard, "NextButton");
+					WaitFor(() => Active(wizard).Name == "ResultPage");
+					result = Find<Label>(wizard, "resultLabel").Text;
+				}, DialogResult.OK, DialogResult.Yes, DialogResult.OK, DialogResult.Yes, DialogResult.Ignore);
+			}
+			finally
+			{
+				sql.Stop();
+			}
+			Assert.Contains("No se ha podido crear accesos directos.", Dialogs[4]);
+			Assert.Equal("La instalación ha finalizado con incidencias.", result);
+			Assert.Equal("nuevo", File.ReadAllText(Path.Combine(Programs, "Murano.exe")));
+			Assert.Equal("bandeja", File.ReadAllText(Path.Combine(Programs, "MuranoTray.exe")));
+			Assert.Equal(Path.Combine(Programs, "MuranoTray.exe"), Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").GetValue("Sage Murano Tray"));
+			Assert.Equal("suscripciones", File.ReadAllText(Path.Combine(subscriptions, "SageGesLic.exe")));
+			Sage.Registry.Tools tools = new Sage.Registry.Tools();
+			Sage.Registry.ISageRegistry registry = tools.LoadRegistry();
+			Assert.Equal("Sage Murano", registry.Name);
+			Assert.Equal(9990, registry.Global.Search.Port);
+			Assert.Equal(Path.Combine(Root, "Temp"), tools.LoadRegistryUser(registry, tools.UserName).PathTemp);
+		}
+
+		[Theory]
+		[InlineData("MASTER", "bases de datos de sistema: master, model, msdb, tempdb, distribution.")]
+		[InlineData("ssgedemo", "demostración SSGEDemo.")]
+		[InlineData("EmpresaDemo", "no puede acabar con las letras 'Demo'.")]
+		public void ValidateCatalog_RejectsReservedNames(string catalog, string message)
+		{
+			Assert.EndsWith(message, Assert.ThrowsAny<Exception>(() => Tools.ValidateCatalog(catalog)).Message);
 		}
 	}
 }

@@ -1623,6 +1623,7 @@ namespace Sage.ClassConversion
         sb.AppendLine(ex.Message);
         sb.AppendLine("Revise la configuración del servidor SQL Server.");
         cMessage = sb.ToString();
+        bProp = false;
       }
       finally
       {
