@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -161,6 +162,46 @@ namespace Sage.Tests
 			return listener;
 		}
 
+		// Servidor SMTP mínimo: guarda destinatario y datos de cada correo
+		public static TcpListener Smtp(int port, List<string> mails)
+		{
+			return Listen(port, client =>
+			{
+				StreamReader reader = new StreamReader(client.GetStream());
+				StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" };
+				writer.WriteLine("220 localhost");
+				string to = "", line;
+				while ((line = reader.ReadLine()) != null)
+				{
+					string command = line.ToUpperInvariant();
+					if (command.StartsWith("RCPT TO:"))
+						to = line.Substring(8).Trim();
+					if (command.StartsWith("DATA"))
+					{
+						writer.WriteLine("354 datos");
+						StringBuilder data = new StringBuilder();
+						while ((line = reader.ReadLine()) != ".")
+							data.AppendLine(line);
+						lock (mails)
+							mails.Add(to + "\n" + data);
+					}
+					if (command.StartsWith("QUIT"))
+					{
+						writer.WriteLine("221 adios");
+						return;
+					}
+					writer.WriteLine(command == "AUTH LOGIN" ? "334 VXNlcm5hbWU6" : command.StartsWith("AUTH") ? "235 ok" : "250 ok");
+					if (command == "AUTH LOGIN")
+					{
+						reader.ReadLine();
+						writer.WriteLine("334 UGFzc3dvcmQ6");
+						reader.ReadLine();
+						writer.WriteLine("235 ok");
+					}
+				}
+			});
+		}
+
 		public static void Pump(int times = 10)
 		{
 			for (int i = 0; i < times; i++)
@@ -219,6 +260,12 @@ namespace Sage.Tests
 		public static T Find<T>(Control parent, string name) where T : Control
 		{
 			return (T) parent.Controls.Find(name, true)[0];
+		}
+
+		public static void Click(LinkLabel link)
+		{
+			typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+			Pump();
 		}
 
 		// Pulsa un botón del asistente (NextButton, BackButton, InstallButton, FinishButton, CancelButton)

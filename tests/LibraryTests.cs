@@ -35,6 +35,17 @@ namespace Sage.Tests
 		}
 
 		[Fact]
+		public void Config_SettingsFileBesideAssembly_GivesInProcessTools()
+		{
+			Assert.False(Config.COMInstance);
+			Assert.EndsWith("Sage.Registry.Interface.config", Config.FileName);
+			Assert.Equal(new object[] { false, null, Config.FileName, true }, Config.GetValues());
+			ITools tools = Config.GetTools();
+			Assert.Equal("Sage.Registry.Tools", tools.GetType().FullName);
+			Assert.Null(tools.InheritConfig);
+		}
+
+		[Fact]
 		public void Reflection_CreateGetSetInvoke_EnumDescription()
 		{
 			string path = typeof(LibraryTests).Assembly.Location;

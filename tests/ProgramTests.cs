@@ -274,5 +274,125 @@ namespace Sage.Tests
 		{
 			Assert.EndsWith(message, Assert.ThrowsAny<Exception>(() => Tools.ValidateCatalog(catalog)).Message);
 		}
+	
+		[Fact]
+		public void LicenseServerOnly_FromPrevPageLink_RunsInstallAndShowsOutcome()
+		{
+			Machine("Contabilidad");
+			string result = null;
+			Run(wizard =>
+			{
+				Click(Find<LinkLabel>(wizard, "linkLabel1"));
+				Assert.Equal("LicensePage", Active(wizard).Name);
+				Press(wizard, "InstallButton");
+				WaitFor(() => Active(wizard).Name == "ResultPage");
+				result = Find<Label>(wizard, "resultLabel").Text;
+			}, DialogResult.Yes);
+			Assert.Contains("Instalando servidor de licencias en [" + Environment.MachineName + "]", File.ReadAllText(StackErrorCollection.FileName));
+			Assert.True(Setup.Finish);
+			Assert.Equal("La instalación ha finalizado con incidencias.", result);
+		}
+	
+		[Fact]
+		public void ProgressPage_ClosingTheWindow_AsksAndCancels()
+		{
+			Machine();
+			TcpListener sql = Listen(14330, client => { });
+			bool cancelled = false, open = false;
+			try
+			{
+				Run(wizard =>
+				{
+					ToLicense(wizard);
+					Find<Button>(wizard, "NextButton").PerformClick();
+					wizard.Close();
+					cancelled = Setup.CancelInstall;
+					open = !wizard.IsDisposed && wizard.Visible;
+					WaitFor(() => Active(wizard).Name == "ResultPage");
+				}, DialogResult.OK, DialogResult.Yes, DialogResult.OK, DialogResult.Yes, DialogResult.Yes, DialogResult.Ignore);
+			}
+			finally
+			{
+				sql.Stop();
+			}
+			Assert.Equal("¿Desea cancelar la instalación?", Dialogs[4]);
+			Assert.True(cancelled);
+			Assert.True(open);
+		}
+
+		[Fact]
+		public void ResultPage_ViewLogAndSendIncidentsBySmtp()
+		{
+			Machine("Contabilidad");
+			List<string> mails = new List<string>();
+			TcpListener smtp = Smtp(14325, mails);
+			try
+			{
+				Run(wizard =>
+				{
+					Click(Find<LinkLabel>(wizard, "linkLabel1"));
+					Press(wizard, "InstallButton");
+					WaitFor(() => Active(wizard).Name == "ResultPage");
+					// Mono no puede abrir aquí un documento con el programa del escritorio: la llamada
+					// llega a abrir el log existente y falla en Process.Start.
+					Exception open = Assert.ThrowsAny<Exception>(() => Click(Find<LinkLabel>(wizard, "viewLog")));
+					Assert.IsType<System.ComponentModel.Win32Exception>(open.InnerException);
+					System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+					timer.Tick += (s, e) =>
+					{
+						Form mail = Forms().Find(f => f is MailConfig && f.Visible);
+						if (mail == null)
+							return;
+						timer.Stop();
+						Find<TextBox>(mail, "emailTextBox").Text = "usuario@equipo.example";
+						Find<TextBox>(mail, "serverTextBox").Text = "127.0.0.1";
+						Find<TextBox>(mail, "portTextBox").Text = "14325";
+						Find<Button>(mail, "testButton").PerformClick();
+						Find<Button>(mail, "acceptButton").PerformClick();
+					};
+					timer.Start();
+					Click(Find<LinkLabel>(wizard, "sendLog"));
+				}, DialogResult.Yes);
+			}
+			finally
+			{
+				smtp.Stop();
+			}
+			Assert.Equal(new[] { "El correo de prueba se ha enviado correctamente.", "El archivo de incidencias se ha enviado correctamente." }, Dialogs.GetRange(1, 2));
+			Assert.StartsWith("<usuario@equipo.example>\n", mails[0]);
+			Assert.StartsWith("<" + Setup.MailAddress + ">\n", mails[1]);
+			string attachment = mails[1].Substring(mails[1].IndexOf("\n\n", mails[1].IndexOf(Path.GetFileName(StackErrorCollection.FileName).Replace(".log", ".zip"))) + 2);
+			attachment = attachment.Substring(0, attachment.IndexOf("--")).Replace("\n", "");
+			using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(new MemoryStream(Convert.FromBase64String(attachment))))
+				Assert.True(zip[Path.GetFileName(StackErrorCollection.FileName)].UsesEncryption);
+		}
+
+		[Fact]
+		public void PrevPage_RunningPrograms_ListedAndEnded()
+		{
+			Machine();
+			string sleep = Path.Combine(Programs, "sleep");
+			File.Copy("/bin/sleep", sleep);
+			Process.Start("chmod", "+x " + sleep).WaitForExit();
+			Process running = Process.Start(sleep, "60");
+			try
+			{
+				Run(wizard =>
+				{
+					LinkLabel link = Find<LinkLabel>(wizard, "linkLabel1");
+					Assert.Equal("Se han detectado aplicaciones en ejecución", link.Text);
+					Assert.False(Find<Button>(wizard, "NextButton").Visible);
+					Click(link);
+					Assert.True(Find<Button>(wizard, "NextButton").Visible);
+				}, DialogResult.Yes);
+				Assert.Contains(sleep, Dialogs[0]);
+				Assert.True(running.WaitForExit(5000));
+			}
+			finally
+			{
+				if (!running.HasExited)
+					running.Kill();
+			}
+		}
 	}
 }
