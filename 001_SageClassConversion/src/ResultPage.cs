@@ -271,6 +271,7 @@ namespace Sage.ClassConversion
                         // ShowDialog is modal, so the zip still exists while the form uses it. The
                         // deletion below runs only after the form closes.
                         addForm.ShowDialog(this);
+                        addForm.Dispose();
                     }
                 }
             }
