@@ -78,6 +78,18 @@ namespace Sage.Tests
 			});
 		}
 
+		[Fact]
+		public void PrevPage_ConvertOtherDatabasesLink_GoesToFolders()
+		{
+			Machine("Sage Murano");
+			Run(wizard =>
+			{
+				Click(Find<LinkLabel>(wizard, "linkLabel1"));
+				Assert.Equal("PathPage", Active(wizard).Name);
+				Assert.True(Setup.OnlyConvertDatabases);
+			});
+		}
+
 		// Recorre PrevPage y CLUFPage (aceptando los términos) hasta InstallTypePage
 		private static void ToInstallType(SetupWizard wizard)
 		{
