@@ -72,8 +72,6 @@ namespace Sage.ERP.ERPLic
 {
 	public class ERPLic : IDisposable
 	{
-		private string _key;
-
 		public string Key
 		{
 			get { return GetType().FullName; }
@@ -81,7 +79,6 @@ namespace Sage.ERP.ERPLic
 
 		public void Initialize(string key)
 		{
-			_key = key;
 		}
 
 		public string GetModule(string serverName, int port, string dataSource, string catalog)

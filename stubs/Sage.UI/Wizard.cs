@@ -73,16 +73,16 @@ namespace Sage.UI
 		{
 			_bar.Dock = DockStyle.Bottom;
 			_bar.Size = new Size(708, 57);
-			int left = 708 - 5 * 88 - 12;
+			WizardButtons[] kinds = { WizardButtons.Back, WizardButtons.Next, WizardButtons.Install, WizardButtons.Finish, WizardButtons.Cancel };
 			string[] names = { "Back", "Next", "Install", "Finish", "Cancel" };
-			foreach (KeyValuePair<WizardButtons, string> b in new Dictionary<WizardButtons, string> { { WizardButtons.Back, "< Atrás" }, { WizardButtons.Next, "Siguiente >" }, { WizardButtons.Install, "Instalar" }, { WizardButtons.Finish, "Finalizar" }, { WizardButtons.Cancel, "Cancelar" } })
+			string[] texts = { "< Atrás", "Siguiente >", "Instalar", "Finalizar", "Cancelar" };
+			for (int i = 0; i < kinds.Length; i++)
 			{
-				WizardButtons which = b.Key;
-				Button button = new Button { Text = b.Value, Name = names[_buttons.Count] + "Button", Size = new Size(82, 26), Location = new Point(left, 16), Visible = false };
+				WizardButtons which = kinds[i];
+				Button button = new Button { Text = texts[i], Name = names[i] + "Button", Size = new Size(82, 26), Location = new Point(708 - (kinds.Length - i) * 88 - 12, 16), Visible = false };
 				button.Click += (s, e) => Press(which);
 				_buttons[which] = button;
 				_bar.Controls.Add(button);
-				left += 88;
 			}
 			Controls.Add(_bar);
 		}
