@@ -290,7 +290,9 @@ namespace Sage.Tests
 		[Fact]
 		public void LicenseServerOnly_FromPrevPageLink_RunsInstallAndShowsOutcome()
 		{
-			Machine("Contabilidad");
+			// Equipo sin instalación: no hay archivo de registro
+			Machine();
+			File.Delete(new Sage.Registry.Tools().RegistryFile);
 			string result = null;
 			Run(wizard =>
 			{

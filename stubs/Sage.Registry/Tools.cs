@@ -35,9 +35,7 @@ namespace Sage.Registry
 		public ISageRegistry LoadRegistry()
 		{
 			SageRegistry registry = new SageRegistry { FileName = RegistryFile };
-			if (!File.Exists(registry.FileName))
-				return registry;
-			XElement root = XElement.Load(registry.FileName);
+			XElement root = File.Exists(registry.FileName) ? XElement.Load(registry.FileName) : new XElement("Registry");
 			Read(root, registry);
 			Read(root.Element("Connection"), registry.Global.Connection);
 			Read(root.Element("License"), registry.Global.License);
@@ -59,12 +57,9 @@ namespace Sage.Registry
 		{
 			SageRegistryUser user = new SageRegistryUser { UserName = userID, Registry = registry };
 			user.FileName = Path.Combine(Path.GetDirectoryName(RegistryFile), "SageRegistry." + userID + ".xml");
-			if (File.Exists(user.FileName))
-			{
-				XElement root = XElement.Load(user.FileName);
-				Read(root, user);
-				Read(root.Element("Connection"), user.Connection);
-			}
+			XElement root = File.Exists(user.FileName) ? XElement.Load(user.FileName) : new XElement("User");
+			Read(root, user);
+			Read(root.Element("Connection"), user.Connection);
 			return user;
 		}
 
@@ -117,8 +112,14 @@ namespace Sage.Registry
 			return element;
 		}
 
+		// Los valores de texto que el fichero no tiene se leen vacíos, nunca null
 		private static void Read(XElement element, object o)
 		{
+			foreach (System.Reflection.PropertyInfo property in o.GetType().GetProperties())
+			{
+				if (property.CanWrite && property.PropertyType == typeof(string) && property.GetValue(o, null) == null)
+					property.SetValue(o, "", null);
+			}
 			if (element == null)
 				return;
 			foreach (XAttribute attribute in element.Attributes())
