@@ -39,7 +39,6 @@ namespace Sage.ClassConversion
 			this.Name = "WaitingForm";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-			this.TopMost = true;
 			this.ResumeLayout(false);
 		}
 		#endregion
