@@ -175,7 +175,15 @@ namespace Sage.Tests
 				Press(wizard, "NextButton");
 				Assert.Equal("PathPage", Active(wizard).Name);
 				Assert.Equal(System.Drawing.Color.Green, Find<Label>(wizard, "installPathSharedSizeFree").ForeColor);
-				Find<TextBox>(wizard, "installPathTempTextBox").Text = "";
+				// Dejar vacía la carpeta de temporales y pasar a otro campo no la valida todavía
+				TextBox temp = Find<TextBox>(wizard, "installPathTempTextBox");
+				temp.Focus();
+				Pump();
+				temp.Text = "";
+				Find<TextBox>(wizard, "installPathSharedTextBox").Focus();
+				Pump();
+				Assert.Empty(Dialogs);
+				Assert.False(temp.Focused);
 				Press(wizard, "NextButton");
 				Assert.Equal("PathPage", Active(wizard).Name);
 				Find<TextBox>(wizard, "installPathTempTextBox").Text = Path.Combine(Root, "Temp");
@@ -190,6 +198,7 @@ namespace Sage.Tests
 		public void ServerPage_UnreachableServer_StaysWithMessage()
 		{
 			Machine();
+			List<bool> grids = new List<bool>();
 			TcpListener sql = Listen(14330, client => { });
 			try
 			{
@@ -201,6 +210,22 @@ namespace Sage.Tests
 					Press(wizard, "NextButton");
 					Press(wizard, "NextButton");
 					Assert.Equal("ServerPage", Active(wizard).Name);
+					// Opciones avanzadas, cerrada con el botón de la ventana, se abre de nuevo con su lista
+					for (int i = 0; i < 2; i++)
+					{
+						System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+						timer.Tick += (s, e) =>
+						{
+							Form advanced = Forms().Find(f => f is AdvancedServer && f.Visible);
+							if (advanced == null)
+								return;
+							timer.Stop();
+							grids.Add(Find<DataGridView>(advanced, "installServersGridView").Visible);
+							advanced.Close();
+						};
+						timer.Start();
+						Click(Find<LinkLabel>(wizard, "installServerAdvanced"));
+					}
 				}, DialogResult.Yes);
 			}
 			finally
@@ -208,6 +233,60 @@ namespace Sage.Tests
 				sql.Stop();
 			}
 			Assert.EndsWith("Revise la configuración del servidor SQL Server.\n", Dialogs[1]);
+			Assert.Equal(new[] { true, true }, grids);
+		}
+
+		[Fact]
+		public void ServerPage_ConvertOnly_RejectedCatalog_StaysWithoutAsking()
+		{
+			Machine("Sage Murano");
+			TcpListener sql = Listen(14330, client => { });
+			try
+			{
+				Run(wizard =>
+				{
+					Click(Find<LinkLabel>(wizard, "linkLabel1"));
+					Press(wizard, "NextButton");
+					Find<ComboBox>(wizard, "installBBDDComboBox").Text = "EmpresaDemo";
+					Press(wizard, "NextButton");
+					Assert.Equal("ServerPage", Active(wizard).Name);
+				}, DialogResult.OK, DialogResult.Yes);
+			}
+			finally
+			{
+				sql.Stop();
+			}
+			Assert.Equal(3, Dialogs.Count);
+			Assert.EndsWith("no puede acabar con las letras 'Demo'.\n", Dialogs[2]);
+		}
+
+		[Fact]
+		public void ServerSearch_FailingOnItsThread_ShowsTheErrorAndGivesThePageBack()
+		{
+			Machine();
+			TcpListener sql = Listen(14330, client => { });
+			try
+			{
+				Run(wizard =>
+				{
+					// La lista de servidores tal como queda tras desplegarla, con la entrada de búsqueda
+					ToServer(wizard);
+					ComboBox servers = Find<ComboBox>(wizard, "installServerComboBox");
+					servers.DataSource = new List<string> { "<Buscar...>" };
+					Assert.Equal(3, Dialogs.Count);
+					Assert.Equal("127.0.0.1,14330", servers.Text);
+					Assert.True(Active(wizard).Parent.Enabled);
+					Press(wizard, "NextButton");
+					Assert.Equal("LicensePage", Active(wizard).Name);
+					Find<ComboBox>(wizard, "installServerLicenseComboBox").DataSource = new List<string> { "<Buscar...>" };
+					Assert.Equal(5, Dialogs.Count);
+					Assert.True(Active(wizard).Parent.Enabled);
+				}, DialogResult.OK, DialogResult.Yes);
+			}
+			finally
+			{
+				sql.Stop();
+			}
 		}
 
 		// Con el servidor SQL en un puerto que corta la conexión, hasta LicensePage
@@ -246,9 +325,12 @@ namespace Sage.Tests
 		public void ProgressPage_ApplicationsRun_ReplacesProgramsAndSavesRegistry()
 		{
 			Machine();
+			// Suscripciones instaladas en una versión anterior a la del paquete
 			string subscriptions = Path.Combine(Bin, "Sage", "Subscripciones");
 			if (Directory.Exists(subscriptions))
 				Directory.Delete(subscriptions, true);
+			Write(Path.Combine(subscriptions, "Version.ini"), "[SageGesLic]\nVersion=9.0.0\n");
+			Harness.Zip(Path.Combine(Installation, "Requirements", "SageSubscriptions.zip"), "Version.ini", "[SageGesLic]\nVersion=10.0.0\n", "SageGesLic.exe", "suscripciones");
 			TcpListener sql = Listen(14330, client => { });
 			string result = null;
 			try
@@ -285,6 +367,14 @@ namespace Sage.Tests
 		public void ValidateCatalog_RejectsReservedNames(string catalog, string message)
 		{
 			Assert.EndsWith(message, Assert.ThrowsAny<Exception>(() => Tools.ValidateCatalog(catalog)).Message);
+		}
+
+		[Fact]
+		public void ConnectionStringWithoutDatabase_ErrorLeavesThePasswordOut()
+		{
+			string connection = "Data Source=127.0.0.1,14330;User ID=logic;Password=secreta";
+			Assert.DoesNotContain("secreta", Assert.Throws<ArgumentException>(() => Sage.ClassConversion.Data.ParseConnectionString.GetDatabase(connection)).Message);
+			Assert.DoesNotContain("secreta", Assert.Throws<ArgumentException>(() => new Sage.ClassConversion.Data.DataAccess(connection).Database).Message);
 		}
 	
 		[Fact]
@@ -360,6 +450,8 @@ namespace Sage.Tests
 						timer.Stop();
 						Find<TextBox>(mail, "emailTextBox").Text = "usuario@equipo.example";
 						Find<TextBox>(mail, "serverTextBox").Text = "127.0.0.1";
+						Find<TextBox>(mail, "portTextBox").Text = "puerto";
+						Find<Button>(mail, "acceptButton").PerformClick();
 						Find<TextBox>(mail, "portTextBox").Text = "14325";
 						Find<Button>(mail, "testButton").PerformClick();
 						Find<Button>(mail, "acceptButton").PerformClick();
@@ -372,7 +464,7 @@ namespace Sage.Tests
 			{
 				smtp.Stop();
 			}
-			Assert.Equal(new[] { "El correo de prueba se ha enviado correctamente.", "El archivo de incidencias se ha enviado correctamente." }, Dialogs.GetRange(1, 2));
+			Assert.Equal(new[] { "No se ha podio enviar el archivo de incidencias.", "El correo de prueba se ha enviado correctamente.", "El archivo de incidencias se ha enviado correctamente." }, Dialogs.GetRange(1, 3));
 			Assert.StartsWith("<usuario@equipo.example>\n", mails[0]);
 			Assert.StartsWith("<" + Setup.MailAddress + ">\n", mails[1]);
 			string attachment = mails[1].Substring(mails[1].IndexOf("\n\n", mails[1].IndexOf(Path.GetFileName(StackErrorCollection.FileName).Replace(".log", ".zip"))) + 2);

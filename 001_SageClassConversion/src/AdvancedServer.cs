@@ -198,6 +198,7 @@ namespace Sage.ClassConversion
             this.Load += new System.EventHandler(this.AdvancedServer_Load);
             this.Shown += new System.EventHandler(this.AdvancedServer_Shown);
             this.Activated += new System.EventHandler(this.AdvancedServer_Activated);
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.AdvancedServer_FormClosed);
             ((System.ComponentModel.ISupportInitialize)(this.installServersGridView)).EndInit();
             this.contextMenuStrip.ResumeLayout(false);
             this.ResumeLayout(false);
@@ -232,9 +233,8 @@ namespace Sage.ClassConversion
             try
             {
                 // The table and the lists are static, so they are shared by every instance of this
-                // dialog. DisposeGrid removes the table again so that the next Load can add it. If
-                // it is still present, Add throws and the empty catch below leaves the grid
-                // hidden.
+                // dialog. DisposeGrid, which runs whenever the dialog closes, removes the table
+                // again so that the next Load can add it.
                 sData.Tables.Add("Servers");
                 List<Setup.InstallData> lData = Setup.DataList;
                 
@@ -1075,6 +1075,14 @@ namespace Sage.ClassConversion
             // The cached server is reset on first show, so the first catalog request always
             // queries the server.
             _currentServer = "";
+        }
+
+        /// <summary>
+        /// Libera el grid también al cerrar con el botón de la ventana
+        /// </summary>
+        private void AdvancedServer_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            DisposeGrid();
         }
     }
 }

@@ -135,15 +135,14 @@ namespace Sage.ClassConversion
 		public ConfigurationCfgSetup(){}
 
 		/// <summary>
-		/// The oShortcut argument is not stored, so Shortcut stays null after this constructor;
-		/// Demo, OnlineDocument, Express and EULA are also left null.
+		/// Demo, OnlineDocument, Express and EULA are left null by this constructor.
 		/// </summary>
 		public ConfigurationCfgSetup(ConfigurationCfgPaths oPaths, ConfigurationCfgPathSizes oPathSizes, ConfigurationCfgASP oASP, string sTema, int nLicenseType, ConfigurationCfgMaster oMaster, ConfigurationCfgMailLog oMailLog,
 			ConfigurationCfgMessages[] oMessages, ConfigurationCfgShortcut[] oShortcut)
 		{
 			// LicenseType is kept as text; 3 becomes "3" using the current culture's integer
 			// formatting.
-			Paths = oPaths; PathSizes = oPathSizes; ASP = oASP; Tema = sTema; LicenseType = nLicenseType.ToString(); Master = oMaster; MailLog = oMailLog; Messages = oMessages;
+			Paths = oPaths; PathSizes = oPathSizes; ASP = oASP; Tema = sTema; LicenseType = nLicenseType.ToString(); Master = oMaster; MailLog = oMailLog; Messages = oMessages; Shortcut = oShortcut;
 		}
 	}
 

@@ -18,6 +18,7 @@ namespace Sage.ClassConversion
         private static List<string> _servers = null;
         private ProgressForm _progressForm;
         private static bool _sleep;
+        private static Exception _serversError = null;
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label lblTitle;
         private System.Windows.Forms.Label installLicenseFileLabel;
@@ -44,8 +45,15 @@ namespace Sage.ClassConversion
 
         private void LoadServers()
         {
-            _servers = Tools.GetNetworkComputers();
-            _servers.Add("<Buscar...>");
+            try
+            {
+                _servers = Tools.GetNetworkComputers();
+                _servers.Add("<Buscar...>");
+            }
+            catch (Exception ex)
+            {
+                _serversError = ex;
+            }
             _sleep = false;
         }
 
@@ -446,7 +454,8 @@ namespace Sage.ClassConversion
         {
             try
             {
-                if (string.Compare((string)this.installServerLicenseComboBox.SelectedItem, "<Buscar...>", true) == 0)
+                // Con el contenedor desactivado la búsqueda está en curso: asignar su lista no inicia otra.
+                if (this.Parent.Enabled && string.Compare((string)this.installServerLicenseComboBox.SelectedItem, "<Buscar...>", true) == 0)
                 {
                     Stopwatch sw = new Stopwatch();
                     sw.Start();
@@ -456,6 +465,7 @@ namespace Sage.ClassConversion
                     this.SetWizardButtons(WizardButtons.None);
                     this.Parent.Enabled = false;
                     _servers = null;
+                    _serversError = null;
                     _sleep = true;
                     ThreadStart t = new ThreadStart(LoadServers);
                     Thread th = new Thread(t);
@@ -466,17 +476,19 @@ namespace Sage.ClassConversion
                         System.Threading.Thread.Sleep(250);
                     }
                     sw.Stop();
+                    if (_serversError != null)
+                        throw _serversError;
 
                     _progressForm.Close();
                     _progressForm.Dispose();
                     _progressForm = null;
 
                     this.SetWizardButtons(WizardButtons.Back | WizardButtons.Next | WizardButtons.Cancel);
-                    this.Parent.Enabled = true;
 
                     this.installServerLicenseComboBox.DataSource = _servers;
                     this.installServerLicenseComboBox.SelectedIndex = 0;
                     this.installServerLicenseComboBox.DroppedDown = true;
+                    this.Parent.Enabled = true;
                 }
             }
             catch (Exception ex)

@@ -227,13 +227,13 @@ namespace Sage.ClassConversion
 
         private void acceptButton_Click(object sender, EventArgs e)
         {
-            // Convert.ToInt32 on the port runs outside any try, so an empty or non-numeric port
-            // throws out of the click handler before anything is sent.
+            // An empty or non-numeric port leaves 0 here; SendMail reads the port box again and
+            // reports a non-numeric one as a failed send.
             mAddressFrom = this.emailTextBox.Text;
             mHost = this.serverTextBox.Text;
             mUser = this.userTextBox.Text;
             mPassword = this.passwordTextBox.Text;
-            mPort = Convert.ToInt32(this.portTextBox.Text);
+            int.TryParse(this.portTextBox.Text, out mPort);
 
             // SendMail copies the text boxes into the static fields again and only reports success
             // or failure; any exception inside it turns into false.

@@ -376,10 +376,14 @@ namespace Sage.ClassConversion
         {
             try
             {
+                // Como en las otras carpetas: su botón "..." abre el diálogo, y un simple cambio de
+                // foco sólo actualiza el espacio libre.
+                if (installPathTempButton.ContainsFocus) { return; }
+
                 string sText = installPathTempTextBox.Text.Trim();
                 #region Comprobaciones de la carpeta de instalación
 
-                if (string.IsNullOrEmpty(sText)) { throw new ArgumentException("Debe informar una carpeta."); }
+                if (bForzeValidating && string.IsNullOrEmpty(sText)) { throw new ArgumentException("Debe informar una carpeta."); }
 
                 if (sText.Length == 2 && sText.EndsWith(":"))
                 {
@@ -390,7 +394,7 @@ namespace Sage.ClassConversion
 
                 Tools.SetSize(installPathTempSizeFree, sText, Setup.PathTemp.Size, installPathTempgroupBox, installPathTempgroupBoxSize, false);
 
-                if (!Tools.CheckLocalDrive(sText)) { throw new ArgumentException(@"Solo se permiten unidades locales."); }
+                if (bForzeValidating && !Tools.CheckLocalDrive(sText)) { throw new ArgumentException(@"Solo se permiten unidades locales."); }
 
                 #endregion
             }

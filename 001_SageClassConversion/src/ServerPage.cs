@@ -369,14 +369,22 @@ namespace Sage.ClassConversion
 
 		/// <summary>
 		/// Runs on a worker thread started from the selection handler; it must clear _sleep as its
-		/// last step, because that flag is the only signal the waiting loop reads.
+		/// last step, because that flag is the only signal the waiting loop reads. A failure is
+		/// kept in _serversError for the handler to show.
 		/// </summary>
 		private void LoadServers()
 		{
-            _servers = Tools.GetServers(true);
-            // The "<Buscar...>" entry is what triggers a new network search when selected, so
-            // every server list bound to the combo box ends with it.
-            _servers.Add("<Buscar...>");
+            try
+            {
+                _servers = Tools.GetServers(true);
+                // The "<Buscar...>" entry is what triggers a new network search when selected, so
+                // every server list bound to the combo box ends with it.
+                _servers.Add("<Buscar...>");
+            }
+            catch (Exception error)
+            {
+                _serversError = error;
+            }
 
             _sleep = false;
 		}
@@ -385,6 +393,7 @@ namespace Sage.ClassConversion
 
         private ProgressForm _progressForm;
         private static bool _sleep = false;
+        private static Exception _serversError = null;
 
         #endregion
 
@@ -405,9 +414,10 @@ namespace Sage.ClassConversion
 		{
 			try
 			{
-				// A true result only cancels; the confirmation below still runs, and can then
-				// override with NewPage.
+				// A true result keeps the wizard on this page, with no confirmation.
 				e.Cancel = RequireAttention(true);	
+				if (e.Cancel)
+					return;
 				
 				if (Setup.OnlyConvertDatabases)
 				{
@@ -629,8 +639,10 @@ namespace Sage.ClassConversion
                 try
                 {
                     // Only the "<Buscar...>" sentinel starts a search; the cast yields null for no
-                    // selection, and the case-insensitive compare then simply fails.
-                    if (string.Compare((string)installServerComboBox.SelectedItem, "<Buscar...>", true) == 0)
+                    // selection, and the case-insensitive compare then simply fails. While the
+                    // parent is disabled the search is running, and binding its list must not
+                    // start another one.
+                    if (base.Parent.Enabled && string.Compare((string)installServerComboBox.SelectedItem, "<Buscar...>", true) == 0)
                     {
                         _progressForm = new ProgressForm(base.FindForm());
                         _progressForm.Message = "Buscando servidores SQL";
@@ -641,6 +653,7 @@ namespace Sage.ClassConversion
                         base.Parent.Enabled = false;
 
                         _servers = null;
+                        _serversError = null;
                         _sleep = true;
 
                         ThreadStart loadServers = new ThreadStart(LoadServers);
@@ -648,8 +661,7 @@ namespace Sage.ClassConversion
                         loadThread.Start();
                         // The selection handler blocks here, pumping messages every 250 ms until
                         // LoadServers clears _sleep; the progress form stays responsive only
-                        // because of Application.DoEvents, and the loop never ends if LoadServers
-                        // throws before clearing the flag.
+                        // because of Application.DoEvents.
                         while (_sleep)
                         {
                             Application.DoEvents();
@@ -661,12 +673,15 @@ namespace Sage.ClassConversion
                         _progressForm = null;
 
                         SetWizardButtons(WizardButtons.Back | WizardButtons.Next);
-                        base.Parent.Enabled = true;
                         // Binding the new list resets the text, so the saved data source is
-                        // written back before the list is dropped open.
+                        // written back before the list is dropped open. A failed search leaves no
+                        // list, and the catch below shows its error.
                         installServerComboBox.DataSource = _servers;
                         installServerComboBox.Text = _dataList.DataSource;
+                        if (_serversError != null)
+                            throw _serversError;
                         installServerComboBox.DroppedDown = true;
+                        base.Parent.Enabled = true;
                     }
                 }
                 catch (Exception error)
@@ -695,9 +710,13 @@ namespace Sage.ClassConversion
         private void installServerComboBox_Validated(object sender, EventArgs e)
         {
             string dataSource = installServerComboBox.Text.Trim();
-            // Only a real change of server, ignoring case, triggers another password lookup.
+            // Only a real change of server, ignoring case, triggers another password lookup. The
+            // server is kept with its password, so going back to the previous one is a change too.
             if (string.Compare(dataSource, _dataList.DataSource, true) != 0)
+            {
                 _dataList.pwdsage = Tools.LicGetSagePwd(dataSource, Setup.PathShared.Path);
+                _dataList.DataSource = dataSource;
+            }
         }
 
         #endregion

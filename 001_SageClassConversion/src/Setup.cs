@@ -929,6 +929,9 @@ namespace Sage.ClassConversion
 
             if (Messages.Length > 0)
             {
+                // Vueltas completas a los grupos: la segunda sin mensaje indica que no hay ninguno.
+                int laps = 0;
+
                 //Obtenemos la ruta actual.
                 while (true)
                 {
@@ -938,6 +941,7 @@ namespace Sage.ClassConversion
                     //Recorremos los mensajes.
                     if (_messages >= Messages.Length)
                     {
+                        if (laps++ > 0) return;
                         _messages = 0;
                         _submessages = 0;
                     }
@@ -1056,7 +1060,8 @@ namespace Sage.ClassConversion
                     _startDate = _startDate.AddMinutes(-5);
 
                     // Users are blocked before any database is touched. Every exit after this
-                    // point must go through EnableUsers; the catch below does this as well.
+                    // point must go through EnableUsers; the catch below and, after a cancel,
+                    // the finally block do this as well.
                     DisableUsers();
                     if (_cancelInstall) return false;
 
@@ -1149,6 +1154,18 @@ namespace Sage.ClassConversion
                 // This is set in every exit path, including the early returns on cancel, so the
                 // message rotation loop in SetProgressMessage stops.
                 _finish = true;
+
+                // Las salidas por cancelación vuelven a activar los usuarios desactivados.
+                if (_cancelInstall)
+                {
+                    try
+                    {
+                        EnableUsers();
+                    }
+                    catch
+                    {
+                    }
+                }
 
                 try
                 {
@@ -1857,6 +1874,7 @@ namespace Sage.ClassConversion
 
                         ParameterizedThreadStart process = new ParameterizedThreadStart(DoConversion);
                         Thread thread = new Thread(process);
+                        _eventThreadCompleted.Reset();
                         thread.Start(new object[] { 0, data.DataAccess });
 
                         //Esperamos hasta que el sistema indique fin de conversión.
@@ -1892,6 +1910,9 @@ namespace Sage.ClassConversion
                             bEnd = _eventThreadCompleted.WaitOne(250, true);
 
                         } while (!bEnd);
+
+                        // Tras cancelar, el error del hilo abortado no es de consistencia.
+                        if (_cancelInstall) return;
 
                         // _errorConversion is written by the worker thread and read here only
                         // after the completed event has been observed. Setting this flag makes the
@@ -1939,6 +1960,7 @@ namespace Sage.ClassConversion
 
                             process = new ParameterizedThreadStart(DoConversion);
                             thread = new Thread(process);
+                            _eventThreadCompleted.Reset();
                             thread.Start(new object[] { 1, data.DataAccess, startDate });
 
                             //Esperamos hasta que el sistema indique fin de conversión.
@@ -1967,6 +1989,11 @@ namespace Sage.ClassConversion
                                 bEnd2 = _eventThreadCompleted.WaitOne(250, true);
 
                             } while (!bEnd2);
+
+                            if (_cancelInstall) return;
+
+                            if (_errorConversion != null)
+                                StackErrorCollection.AddError(Setup.InstallProcessEnum.Install, 0, String.Format("Se han producido errores en la base de datos [{0}]. Detalle del error: {1}", data.Catalog, _errorConversion.Message), false);
                         }
 
                         i++;
@@ -2010,6 +2037,7 @@ namespace Sage.ClassConversion
                         //Vaciamos los registros de los procesos de importación.
                         ParameterizedThreadStart process = new ParameterizedThreadStart(DoConversion);
                         Thread thread = new Thread(process);
+                        _eventThreadCompleted.Reset();
                         thread.Start(new object[] { 2, data.DataAccess });
 
                         //Esperamos hasta que el sistema indique fin de conversión.
@@ -2039,6 +2067,11 @@ namespace Sage.ClassConversion
 
                         } while (!bEnd);
 
+                        if (_cancelInstall) return;
+
+                        if (_errorConversion != null)
+                            StackErrorCollection.AddError(Setup.InstallProcessEnum.Install, 0, String.Format("Se han producido errores en la base de datos [{0}]. Detalle del error: {1}", data.Catalog, _errorConversion.Message), false);
+
                         i++;
                     }
                 }
@@ -2054,8 +2087,10 @@ namespace Sage.ClassConversion
         /// </summary>
         private static void DoConversion(object parameters)
         {
-            // Both the error and the event are reset at thread start. The waiting loops therefore
-            // rely on no other worker sharing _eventThreadCompleted at the same time.
+            // Both the error and the event are reset at thread start; the callers also reset the
+            // event before starting the thread, so a wait cannot see the previous worker's signal.
+            // The waiting loops rely on no other worker sharing _eventThreadCompleted at the same
+            // time.
             _errorConversion = null;
             _eventThreadCompleted.Reset();
 
@@ -2331,7 +2366,7 @@ namespace Sage.ClassConversion
                             foreach (string strFolder in arrFolders)
                             {
                                 //No se pueden borrar enlaces hacia esta PC.
-                                if (!Regex.IsMatch(PathInstallSource + @"\", Tools.GetUNCPath(strFolder).Replace(@"\", @"\\") + @"\\", RegexOptions.IgnoreCase))
+                                if (!Regex.IsMatch(PathInstallSource + @"\", Regex.Escape(Tools.GetUNCPath(strFolder) + @"\"), RegexOptions.IgnoreCase))
                                 {
                                     Tools.DeletePath(strFolder, true);
                                 }

@@ -1820,8 +1820,8 @@ namespace Sage.ClassConversion
     }
 
     /// <summary>
-    /// bProp holds only the result of the last item in Setup.DataList. The messages, however,
-    /// accumulate across all items in the shared ref strings.
+    /// True when any item in Setup.DataList has active connections. The messages accumulate
+    /// across all items in the shared ref strings.
     /// </summary>
     public static bool CheckActiveUsers(ref string sMessage, ref string sServer)
     {
@@ -1830,7 +1830,7 @@ namespace Sage.ClassConversion
 
       bool bProp = false;
       foreach (Setup.InstallData item in Setup.DataList)
-        bProp = CheckActiveUsers(item, ref sMessage, ref sServer);
+        bProp |= CheckActiveUsers(item, ref sMessage, ref sServer);
 
       return bProp;
     }
@@ -2156,10 +2156,9 @@ namespace Sage.ClassConversion
       catch (SqlException ex)
       {
         // SqlException number -2 is the client-side command timeout. The timeout rises from the
-        // default to 3 hours, then to 6 hours, and the whole procedure is recreated and rerun. At
-        // 6 hours neither branch changes the timeout, so a further timeout retries again with the
-        // same limit.
-        if (ex.Number == -2)
+        // default to 3 hours, then to 6 hours, and the whole procedure is recreated and rerun. A
+        // timeout at 6 hours is thrown like any other error.
+        if (ex.Number == -2 && dataAccess.Timeout < 3600 * 6)
         {
           if (dataAccess.Timeout == Consts.SQLProperties.DefaultTimeout)
             dataAccess.Timeout = 3600 * 3;
@@ -2206,7 +2205,7 @@ namespace Sage.ClassConversion
       }
       catch (SqlException ex)
       {
-        if (ex.Number == -2)
+        if (ex.Number == -2 && dataAccess.Timeout < 3600 * 6)
         {
           if (dataAccess.Timeout == Consts.SQLProperties.DefaultTimeout)
             dataAccess.Timeout = 3600 * 3;
@@ -2345,9 +2344,9 @@ namespace Sage.ClassConversion
       sqlCommand.AppendLine(tabAux + "DEALLOCATE MyCursor;");
       sqlCommand.AppendLine();
       sqlCommand.AppendLine(tabAux + "set @endDate = getDate()");
-      // Only the hour and minute parts of the elapsed time are used. The break fires when under an
-      // hour has passed and the minutes exceed Consts.Requires.DurationSQL.
-      sqlCommand.AppendLine(tabAux + "if datepart(hh, @endDate - @startDate) < 1 and datepart(mi, @endDate - @startDate) > " + Consts.Requires.DurationSQL.ToString());
+      // The break fires once the elapsed minutes exceed Consts.Requires.DurationSQL, however long
+      // the scans took.
+      sqlCommand.AppendLine(tabAux + "if datediff(mi, @startDate, @endDate) > " + Consts.Requires.DurationSQL.ToString());
       sqlCommand.AppendLine(tabAux + "  break;");
     }
 
@@ -2517,9 +2516,9 @@ namespace Sage.ClassConversion
             isDiff = false;
             if (pkFields.Count > 0)
             {
-              // Split always returns at least one element, even for an empty string, so the else
-              // branch below is not reached by an empty sysCampos.
-              sPK = dataSetIndex.Tables[0].Rows[0]["sysCampos"].ToString().Split(',');
+              // Empty entries are dropped, so an empty sysCampos reaches the else branch below and
+              // is filled from the real primary key.
+              sPK = dataSetIndex.Tables[0].Rows[0]["sysCampos"].ToString().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
               if (sPK.Length > 0)
               {
                 // Only checks that every real key column appears in lsysIndex. Extra columns
@@ -3801,10 +3800,9 @@ namespace Sage.ClassConversion
 
           string versionInstall = GetLicenseServerVersion2Install(fileZip);
 
-          // Versions are compared as strings, not numerically. For example, "10.0" compares lower
-          // than "9.0".
+          // Versions are compared numerically, so "10.0" is newer than "9.0".
           bUpdateServer = string.IsNullOrEmpty(fileVersionInstall)
-            || string.Compare(versionInstall, fileVersionInstall, true) > 0;
+            || !string.IsNullOrEmpty(versionInstall) && new Version(versionInstall) > new Version(fileVersionInstall);
 
           if (!bUpdateServer)
           {
@@ -3996,7 +3994,7 @@ namespace Sage.ClassConversion
           }
 
           bUpdateServer = string.IsNullOrEmpty(fileVersionInstall)
-            || string.Compare(versionInstall, fileVersionInstall, true) > 0;
+            || !string.IsNullOrEmpty(versionInstall) && new Version(versionInstall) > new Version(fileVersionInstall);
 
           if (!bUpdateServer)
           {

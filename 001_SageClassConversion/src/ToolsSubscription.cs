@@ -156,11 +156,10 @@ namespace Sage.ClassConversion
                 {
                     string GeslVersion = GetVersion2Install();
                     string CurrentVersion = GetVersionInstalled();
-                    // The comparison is case-insensitive string ordering, not numeric. "10.0"
-                    // sorts below "9.0", so that upgrade would be skipped. An empty installed
-                    // version always installs, while an empty packaged version with a non-empty
-                    // installed one never does.
-                    hasInstall = string.IsNullOrEmpty(CurrentVersion) || string.Compare(GeslVersion, CurrentVersion, true) > 0;
+                    // Versions are compared numerically, so "10.0" is newer than "9.0". An empty
+                    // installed version always installs, while an empty packaged version with a
+                    // non-empty installed one never does.
+                    hasInstall = string.IsNullOrEmpty(CurrentVersion) || !string.IsNullOrEmpty(GeslVersion) && new Version(GeslVersion) > new Version(CurrentVersion);
                 }
 
                 if (hasInstall)

@@ -141,7 +141,7 @@ namespace Sage.ClassConversion.Data
                 SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(_connectionString);
                 if (sb.InitialCatalog.Length == 0)
                 {
-                    throw new ArgumentException("No se ha detectado base de datos en la cadena de conexión. " + _connectionString);
+                    throw new ArgumentException("No se ha detectado base de datos en la cadena de conexión.");
                 }
 
                 return (sb.InitialCatalog);
@@ -288,8 +288,9 @@ namespace Sage.ClassConversion.Data
         private SqlDataAdapter GetAdapter(string sqlStatement, int timeout)
         {
             this.OpenConnection();
-            // The adapter command is built without _trans, unlike GetCommand.
+            // Like GetCommand, the adapter command joins the open transaction, if any.
             SqlCommand cmd = new SqlCommand(sqlStatement, _connection);
+            cmd.Transaction = _trans;
             cmd.CommandTimeout = timeout;
             SqlDataAdapter da = new SqlDataAdapter(cmd);
 
@@ -541,9 +542,9 @@ namespace Sage.ClassConversion.Data
         internal string GetTableName(string sqlStatement)
         {
             string tableName = "";
-            // Takes only the first word-character name after FROM; names in brackets or with a
-            // schema prefix do not match, and the result is "".
-            Match match = Regex.Match(sqlStatement, @"\s+FROM\s+(?<Table>\w+)", RegexOptions.IgnoreCase);
+            // Takes the word-character name after FROM and its schema prefix, if any, such as
+            // "dbo.Clientes"; names in brackets do not match, and the result is "".
+            Match match = Regex.Match(sqlStatement, @"\s+FROM\s+(?<Table>(\w+\.)?\w+)", RegexOptions.IgnoreCase);
             if (match.Success)
             {
                 tableName = match.Groups["Table"].Value;
@@ -584,10 +585,12 @@ namespace Sage.ClassConversion.Data
                 {
                     // Defaults are looked up only when a table name was found. The adapter's
                     // command is reused for the INFORMATION_SCHEMA query.
-                    dataSet.Tables[0].TableName = tableName;
+                    // La tabla del DataSet se nombra sin esquema; OBJECT_ID resuelve el nombre como
+                    // la consulta anterior, así no se leen columnas de otra tabla con el mismo nombre.
+                    dataSet.Tables[0].TableName = tableName.Substring(tableName.IndexOf('.') + 1);
                     adapter.SelectCommand.CommandText =
                         "SELECT * FROM INFORMATION_SCHEMA.COLUMNS " +
-                        "WHERE TABLE_NAME = @TableName AND COLUMN_DEFAULT IS NOT NULL";
+                        "WHERE OBJECT_ID(QUOTENAME(TABLE_SCHEMA) + '.' + QUOTENAME(TABLE_NAME)) = OBJECT_ID(@TableName) AND COLUMN_DEFAULT IS NOT NULL";
                     adapter.SelectCommand.Parameters.AddWithValue("@TableName", tableName);
 
                     adapter.Fill(informationSchemaDs);

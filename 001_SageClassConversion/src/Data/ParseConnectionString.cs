@@ -18,7 +18,7 @@ namespace Sage.ClassConversion.Data
             SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(connectionString);
             if (sb.DataSource.Length == 0)
             {
-                throw new System.ArgumentException("No se ha detectado la instancia de SQL Server en la cadena de conexión. " + connectionString);
+                throw new System.ArgumentException("No se ha detectado la instancia de SQL Server en la cadena de conexión.");
             }
 
             return (sb.DataSource);
@@ -32,7 +32,7 @@ namespace Sage.ClassConversion.Data
             SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(connectionString);
             if (sb.InitialCatalog.Length == 0)
             {
-                throw new System.ArgumentException("No se ha detectado base de datos en la cadena de conexión. " + connectionString);
+                throw new System.ArgumentException("No se ha detectado base de datos en la cadena de conexión.");
             }
 
             return (sb.InitialCatalog);
@@ -48,7 +48,7 @@ namespace Sage.ClassConversion.Data
             // then throw instead of returning "".
             if (sb.UserID.Length == 0)
             {
-                throw new System.ArgumentException("No se ha detectado el inicio de sesión en la cadena de conexión. " + connectionString);
+                throw new System.ArgumentException("No se ha detectado el inicio de sesión en la cadena de conexión.");
             }
 
             return (sb.UserID);
@@ -62,7 +62,7 @@ namespace Sage.ClassConversion.Data
             SqlConnectionStringBuilder sb = new SqlConnectionStringBuilder(connectionString);
             if (sb.Password.Length == 0)
             {
-                throw new System.ArgumentException("No se ha detectado la contraseña en la cadena de conexión. " + connectionString);
+                throw new System.ArgumentException("No se ha detectado la contraseña en la cadena de conexión.");
             }
 
             return (sb.Password);
