@@ -331,6 +331,19 @@ namespace Sage.Tests
 				Directory.Delete(subscriptions, true);
 			Write(Path.Combine(subscriptions, "Version.ini"), "[SageGesLic]\nVersion=9.0.0\n");
 			Harness.Zip(Path.Combine(Installation, "Requirements", "SageSubscriptions.zip"), "Version.ini", "[SageGesLic]\nVersion=10.0.0\n", "SageGesLic.exe", "suscripciones");
+			// Murano2.exe es una carpeta, y su copia falla (Mono copiaría dentro de ella si no tuviera
+			// ya una carpeta con el nombre del origen), hasta que una copia ha fallado y se han borrado
+			// los archivos extraídos: el reintento debe volver a extraerlos.
+			string blocker = Path.Combine(Programs, "Murano2.exe");
+			Directory.CreateDirectory(Path.Combine(blocker, "sgPlatformM.dll"));
+			new Thread(() =>
+			{
+				string extracted = Path.Combine(Root, "Temp", Setup.InstallName);
+				DateTime limit = DateTime.Now.AddSeconds(60);
+				while (DateTime.Now < limit && !(File.Exists(Path.Combine(Programs, "Murano.exe")) && !Directory.Exists(extracted)))
+					Thread.Sleep(10);
+				Directory.Delete(blocker, true);
+			}) { IsBackground = true }.Start();
 			TcpListener sql = Listen(14330, client => { });
 			string result = null;
 			try
@@ -350,6 +363,7 @@ namespace Sage.Tests
 			Assert.Contains("No se ha podido crear accesos directos.", Dialogs[4]);
 			Assert.Equal("La instalación ha finalizado con incidencias.", result);
 			Assert.Equal("nuevo", File.ReadAllText(Path.Combine(Programs, "Murano.exe")));
+			Assert.Equal("nuevo", File.ReadAllText(blocker));
 			Assert.Equal("bandeja", File.ReadAllText(Path.Combine(Programs, "MuranoTray.exe")));
 			Assert.Equal(Path.Combine(Programs, "MuranoTray.exe"), Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run").GetValue("Sage Murano Tray"));
 			Assert.Equal("suscripciones", File.ReadAllText(Path.Combine(subscriptions, "SageGesLic.exe")));
@@ -358,6 +372,10 @@ namespace Sage.Tests
 			Assert.Equal("Sage Murano", registry.Name);
 			Assert.Equal(9990, registry.Global.Search.Port);
 			Assert.Equal(Path.Combine(Root, "Temp"), tools.LoadRegistryUser(registry, tools.UserName).PathTemp);
+			// El log de incidencias, con textos de error que llevan '<', es XML válido
+			StackErrorCollection.Close();
+			using (Stream log = File.OpenRead(StackErrorCollection.FileName))
+				Assert.Contains(System.Xml.Linq.XDocument.Load(log).Descendants("Info"), info => info.Attribute("Description").Value.Contains("<unknown"));
 		}
 
 		[Theory]

@@ -48,9 +48,11 @@ namespace Sage.ClassConversion
                             rg.SQLPath = rksetup.GetValue("SQLPath") + "";
                             rg.SQLDataRoot = rksetup.GetValue("SQLDataRoot") + "";
                             rg.PatchLevel = rksetup.GetValue("PatchLevel") + "";
+                            rksetup.Close();
                         }
                         instances.Add(rg);
                     }
+                    rksqlinst.Close();
                 }
                 else
                 {
@@ -76,12 +78,14 @@ namespace Sage.ClassConversion
                                     rg.SQLPath = rksqlinst.GetValue("SQLPath") + "";
                                     rg.SQLDataRoot = rksqlinst.GetValue("SQLDataRoot") + "";
                                     rg.PatchLevel = rksqlinst.GetValue("PatchLevel") + "";
+                                    rksqlinst.Close();
                                 }
                                 instances.Add(rg);
                             }
                         }
                     }
                 }
+                rksql.Close();
             }
             catch { }
             return instances;

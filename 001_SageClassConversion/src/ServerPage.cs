@@ -271,9 +271,9 @@ namespace Sage.ClassConversion
             Setup.InstallData data;
             try
             {
-                // Keeps the element as it was before this check, so a failed connection can put it
-                // back.
-                data = _dataList;
+                // Keeps a copy of the element as it was before this check, so a failed connection
+                // can put it back.
+                data = _dataList.Clone();
                 _dataList.DataSource = installServerComboBox.Text;
                 _dataList.Catalog = installBBDDComboBox.Text;
                 if (string.IsNullOrEmpty(_dataList.DataSource))
@@ -534,7 +534,10 @@ namespace Sage.ClassConversion
                     }
                 }
 			}
-			catch { }
+			catch (Exception error)
+			{
+				MessageBox.Show(error.Message, Setup.Caption, MessageBoxButtons.OK, MessageBoxIcon.Information);
+			}
         }
 
         private void showPasswordcheckBox_Click(object sender, EventArgs e)

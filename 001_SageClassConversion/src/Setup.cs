@@ -108,6 +108,14 @@ namespace Sage.ClassConversion
             public string pwdapp;
             public bool NewDataBase;
             public Data.DataAccess DataAccess;
+
+            /// <summary>
+            /// Copia del elemento, para poder restaurarlo.
+            /// </summary>
+            public InstallData Clone()
+            {
+                return (InstallData)MemberwiseClone();
+            }
         }
 
         public class DataLicense
@@ -913,7 +921,7 @@ namespace Sage.ClassConversion
         {
             // Without an install configuration there are no messages to rotate, so only the page
             // is repainted.
-            if (DataCfg.Setup == null)
+            if (DataCfg == null || DataCfg.Setup == null)
             {
                 _progressPage.Refresh();
 
@@ -1154,6 +1162,12 @@ namespace Sage.ClassConversion
                 // This is set in every exit path, including the early returns on cancel, so the
                 // message rotation loop in SetProgressMessage stops.
                 _finish = true;
+
+                if (timer != null)
+                {
+                    timer.Stop();
+                    timer.Dispose();
+                }
 
                 // Las salidas por cancelación vuelven a activar los usuarios desactivados.
                 if (_cancelInstall)
@@ -1454,6 +1468,11 @@ namespace Sage.ClassConversion
                 {
                     bResult = false;
                     Error++;
+
+                    // El finally borra los archivos extraídos: un reintento de los pasos 3 y 4 los
+                    // vuelve a extraer desde el paso 2.
+                    if (Status == 3 || Status == 4)
+                        Status = 2;
 
                     //se ha producido algún error al pegar un archivo.
                     if (Error > RetryErrors)

@@ -182,13 +182,14 @@ namespace Sage.ClassConversion
 				DateTime date = DateTime.Now;
 				d = date.ToString(FmtStr);
 				// The Number attribute is left out when Error is 0. Double quotes in Description
-				// become single quotes, so the attribute stays delimited.
+				// become single quotes, and '<', '>', '&' and quotes are escaped, so the attribute
+				// stays well formed.
 				_file.WriteLine(string.Format("\t\t<Info Process=\"{0}\" {1} Type=\"{2}\" Description=\"{3}\" Date=\"{4}\"/>",
 					Process, (Error != 0 ? 
                     "Number=\"" + Error.ToString() + "\"" : 
                     ""), 
                     System.Enum.GetName(typeof(TraceStatusEnum), Type),
-					Description.Replace('"', '\''), d));
+					System.Security.SecurityElement.Escape(Description.Replace('"', '\'')), d));
 				_file.Flush();
 			}
 		}

@@ -3837,10 +3837,10 @@ namespace Sage.ClassConversion
           {
             DateTime sDate = DateTime.Now.AddMinutes(1);
             // Busy-wait with no sleep, for at most one minute. Status is a cached value on
-            // ServiceController, so the loop can only end through the timeout unless the object is
-            // refreshed.
+            // ServiceController, so the object is refreshed on every pass.
             while (sController.Status == ServiceControllerStatus.Running)
             {
+              sController.Refresh();
               if (DateTime.Now >= sDate)
               {
                 sError = string.Format("No se ha podido detener {0}. Revise la instalación del servicio.", Consts.License.ServiceName);
@@ -3855,9 +3855,9 @@ namespace Sage.ClassConversion
 
           Sage.Zip.SageZip zipInstall = new Sage.Zip.SageZip(fileZip);
           int nFilesInstall = zipInstall.GetList();
-          // nFilesInstall is decremented inside the loop that also uses it as the bound, so the
-          // last entries are not examined once directories have been counted.
-          for (int i = 0; i < nFilesInstall; i++)
+          // The loop runs backwards, so decrementing nFilesInstall does not cut its bound and every
+          // entry is examined.
+          for (int i = nFilesInstall - 1; i >= 0; i--)
           {
             if (zipInstall.Files[i].IsDirectory)
               nFilesInstall--;
@@ -4030,6 +4030,7 @@ namespace Sage.ClassConversion
             DateTime sDate = DateTime.Now.AddMinutes(1);
             while (sController.Status == ServiceControllerStatus.Running)
             {
+              sController.Refresh();
               if (DateTime.Now >= sDate)
               {
                 sError = string.Format("No se ha podido detener {0}. Revise la instalación del servicio.", Consts.SageSearch.ServiceName);
@@ -4044,7 +4045,7 @@ namespace Sage.ClassConversion
 
           Sage.Zip.SageZip zipInstall = new Sage.Zip.SageZip(fileZip);
           int nFilesInstall = zipInstall.GetList();
-          for (int i = 0; i < nFilesInstall; i++)
+          for (int i = nFilesInstall - 1; i >= 0; i--)
           {
             if (zipInstall.Files[i].IsDirectory)
               nFilesInstall--;

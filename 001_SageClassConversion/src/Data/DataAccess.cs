@@ -55,6 +55,12 @@ namespace Sage.ClassConversion.Data
                     _trans = null;
                 }
 
+                if ((_command != null))
+                {
+                    _command.Dispose();
+                    _command = null;
+                }
+
                 if ((_connection != null))
                 {
                     try
@@ -89,10 +95,9 @@ namespace Sage.ClassConversion.Data
             }
             internal set
             {
-                // Compares without regard to case, so a change in letter case alone does not reset
-                // the connection. Any other change drops the current connection; the next call
-                // opens one with the new string.
-                if ((string.Compare(value, _connectionString, true) != 0))
+                // Any change, letter case included (a password may differ only in case), drops the
+                // current connection; the next call opens one with the new string.
+                if ((string.CompareOrdinal(value, _connectionString) != 0))
                 {
                     _connectionString = value;
                     if ((_connection != null))
