@@ -35,6 +35,21 @@ namespace Sage.Tests
 		}
 
 		[Fact]
+		public void ProcessAsync_Abort_EndsTheRunningJob()
+		{
+			ProcessAsync process = new ProcessAsync("abort");
+			ManualResetEvent started = new ManualResetEvent(false);
+			bool finished = false;
+			process.Start(() => { started.Set(); Thread.Sleep(20000); finished = true; });
+			Assert.True(started.WaitOne(5000));
+			DateTime start = DateTime.Now;
+			process.Abort();
+			Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(5), "Abort ha esperado al fin del trabajo.");
+			Assert.False(finished);
+			Assert.Equal(ProcessAsyncState.Aborted, process.Status);
+		}
+
+		[Fact]
 		public void Config_SettingsFileBesideAssembly_GivesInProcessTools()
 		{
 			Assert.False(Config.COMInstance);
@@ -56,6 +71,9 @@ namespace Sage.Tests
 			Assert.Equal("abcd", Reflection.InvokeMethod(o, "Append", new object[] { "d" }));
 			Assert.Equal("En ejecución", Reflection.GetEnumName(RemoteServiceStatus.Running));
 			Assert.Throws<Exception>(() => Reflection.CreateObject(Path.Combine(Path.GetTempPath(), "nada.dll"), "X"));
+			// Un ensamblado '.Interface' firmado se resuelve con el cargado del mismo nombre y clave
+			System.Reflection.Assembly xml = typeof(System.Xml.XmlDocument).Assembly;
+			Assert.Same(xml, System.Reflection.Assembly.Load(xml.FullName.Replace("System.Xml,", "System.Xml.Interface,")));
 		}
 	}
 

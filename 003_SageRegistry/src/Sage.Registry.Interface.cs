@@ -127,8 +127,10 @@ namespace Sage.Registry
 			{
 				tools = (ITools) Reflection.CreateObject("Sage_Registry.Tools");
 				// Only the COM-created instance receives this side's configuration values, through
-				// InheritConfig. The in-process instance gets nothing from here.
-				tools.InheritConfig = GetValues();
+				// InheritConfig. The in-process instance gets nothing from here. An unregistered
+				// ProgID gives null, which the check below reports.
+				if (tools != null)
+					tools.InheritConfig = GetValues();
 			}
 			if (tools == null)
 				throw new Exception("Error al crear objeto Sage_Registry.Tools. No está registrada Sage.Registry.dll.");
@@ -258,25 +260,26 @@ namespace Sage.Registry
 			if (_threads == null)
 				_threads = new List<ProcessAsyncItem>();
 			// The worker removes items from this list concurrently, so every add and remove goes
-			// through the same lock.
+			// through the same lock. The check for a running worker is made under it too: a worker
+			// that has found the list empty has already cleared _workingThread.
 			lock (_threads)
 			{
 				_threads.Add(new ProcessAsyncItem(thread, parameters));
-			}
 
-			// Indicamos que se está ejecutando un proceso asincrono
-			_status = ProcessAsyncState.Running;
+				// Indicamos que se está ejecutando un proceso asincrono
+				_status = ProcessAsyncState.Running;
 
-			// Comprobamos que el hilo de trabajo existe y está ejecutando
-			if ((_workingThread == null) || (!_workingThread.IsAlive))
-			{
-				// No existe o no se está ejecutando, por ello crearemos uno nuevo
-				_workingThread = new Thread(StartThreads);
-				_workingThread.Name = _name + "_WorkingThread";
-				// The worker is a background thread, so it does not by itself keep the process
-				// alive, whatever IsBackground is for the jobs.
-				_workingThread.IsBackground = true;
-				_workingThread.Start();
+				// Comprobamos que el hilo de trabajo existe y está ejecutando
+				if ((_workingThread == null) || (!_workingThread.IsAlive))
+				{
+					// No existe o no se está ejecutando, por ello crearemos uno nuevo
+					_workingThread = new Thread(StartThreads);
+					_workingThread.Name = _name + "_WorkingThread";
+					// The worker is a background thread, so it does not by itself keep the process
+					// alive, whatever IsBackground is for the jobs.
+					_workingThread.IsBackground = true;
+					_workingThread.Start();
+				}
 			}
 		}
 
@@ -301,9 +304,15 @@ namespace Sage.Registry
 				if (_cancelWorkingThread)
 					return;
 
-				// Comprobamos si aún hay hilos en la lista
-				if (_threads.Count <= 0)
-					break;
+				// Comprobamos si aún hay hilos en la lista; si no, el hilo de trabajo termina
+				lock (_threads)
+				{
+					if (_threads.Count <= 0)
+					{
+						_workingThread = null;
+						break;
+					}
+				}
 
 				// Obtenemos el hilo a procesar
 				ProcessAsyncItem threadItem = _threads[0];
@@ -353,8 +362,9 @@ namespace Sage.Registry
 		//
 		public void Abort()
 		{
-			// Abort acts only while Running. It marks the state, asks the worker to stop, waits
-			// until the worker has exited, and then aborts any listed thread that is still alive.
+			// Abort acts only while Running. It marks the state, asks the worker to stop, aborts any
+			// listed thread that is still alive, so the worker's Join returns, and then waits until
+			// the worker has exited.
 			if (_status == ProcessAsyncState.Running)
 			{
 				// Indicamos que el proceso ha sido cancelado
@@ -366,10 +376,6 @@ namespace Sage.Registry
 				// Abortamos los hilos creados
 				if (_threads != null)
 				{
-					// Esperamos a que finalize el hilo de trabajo de forma normal
-					do{}
-					while ((_workingThread != null) && (_workingThread.IsAlive));
-
 					// Finalizamos los hilos pendientes de forma forzada
 					for(int i = 0; i < _threads.Count; i++)
 					{
@@ -384,6 +390,10 @@ namespace Sage.Registry
 						}
 						catch{}
 					}
+
+					// Esperamos a que finalice el hilo de trabajo
+					do{}
+					while ((_workingThread != null) && (_workingThread.IsAlive));
 				}
 			}
 		}
@@ -518,16 +528,16 @@ namespace Sage.Registry
 				{
 					System.Reflection.AssemblyName assemblyName = new System.Reflection.AssemblyName(args.Name);
 					string assemblyNameToSearch = assemblyName.Name.Replace(".Interface", "");
-					byte[] publicKeyToSearch = assemblyName.GetPublicKey();
+					byte[] publicKeyToSearch = assemblyName.GetPublicKeyToken();
 
 					foreach (System.Reflection.Assembly foundAssembly in System.AppDomain.CurrentDomain.GetAssemblies())
 					{
 						AssemblyName foundAssemblyName = foundAssembly.GetName();
 						if (string.Compare(foundAssemblyName.Name, assemblyNameToSearch, true) == 0)
 						{
-							byte[] publicKeyFound = foundAssemblyName.GetPublicKey();
+							byte[] publicKeyFound = foundAssemblyName.GetPublicKeyToken();
 
-							// Buscamos que la clave pública sea la misma
+							// Buscamos que la clave pública sea la misma (la petición sólo lleva su token)
 							if (StructuralComparisons.StructuralEqualityComparer.Equals(publicKeyFound, publicKeyToSearch))
 								requesting = foundAssembly;
 						}
@@ -917,8 +927,10 @@ namespace Sage.Registry
 							// the path empty.
 							RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(registryKey + "\\CLSID");
 							string valor = (string) key.GetValue("");
+							key.Close();
 							key = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("CLSID\\\\" + valor + "\\InprocServer32");
 							valor = (string) key.GetValue("CodeBase");
+							key.Close();
 							valor = valor.Replace("file:///", "");
 							path = Path.GetDirectoryName(valor);
 						}
