@@ -100,23 +100,17 @@ namespace Sage.ClassConversion
 			/// </summary>
 			internal static string GetMaster()
 			{
-				string v = Master;
-
-				return System.IO.Path.Combine(NewInstala, v);
+				return System.IO.Path.Combine(NewInstala, Master);
 			}
 
 			internal static string GetUpdate()
 			{
-				string v = Update;
-				
-				return System.IO.Path.Combine(NewInstala, v);
+				return System.IO.Path.Combine(NewInstala, Update);
 			}
 
 			internal static string GetRequirements()
 			{
-				string v = Requirements;
-
-				return System.IO.Path.Combine(NewInstala, v);
+				return System.IO.Path.Combine(NewInstala, Requirements);
 			}
 		}
 
@@ -181,7 +175,7 @@ namespace Sage.ClassConversion
 			internal const int ConnectionTimeout = 300;
 			internal const int DefaultTimeout = 30;
 			internal const int Timeout = 10800;
-			internal const int Timeout2 = 21600;
+			internal const int MaxTimeout = 21600;
 		}
 		/// <summary>
 		/// Result codes of the SQL checks: 0 or above is a usable connection.

@@ -609,10 +609,10 @@ namespace Sage.ClassConversion
 			try
 			{
 				// Existe el directorio master installation ??
-				string path1 = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, "Installation" );
-				if( !Directory.Exists( path1 ) )
+				string pathInstallation = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, "Installation" );
+				if( !Directory.Exists( pathInstallation ) )
 				{
-					message = string.Format( "No existe el directorio {0} en '{1}'.", Path.GetFileName( path1 ), Path.GetDirectoryName( path1 ) );
+					message = string.Format( "No existe el directorio {0} en '{1}'.", Path.GetFileName( pathInstallation ), Path.GetDirectoryName( pathInstallation ) );
 					return false;
 				}
 
@@ -637,7 +637,7 @@ namespace Sage.ClassConversion
 				}
 				if( !isVersion )
 				{
-					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", "07.00.000", path1 );
+					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", "07.00.000", pathInstallation );
 					return false;
 				}
 				
@@ -747,10 +747,10 @@ namespace Sage.ClassConversion
 			try
 			{
 				// Existe el directorio master installation ??
-				string path1 = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, "Installation" );
-				if( !Directory.Exists( path1 ) )
+				string pathInstallation = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, "Installation" );
+				if( !Directory.Exists( pathInstallation ) )
 				{
-					message = string.Format( "No existe el directorio {0} en '{1}'.", Path.GetFileName( path1 ), Path.GetDirectoryName( path1 ) );
+					message = string.Format( "No existe el directorio {0} en '{1}'.", Path.GetFileName( pathInstallation ), Path.GetDirectoryName( pathInstallation ) );
 					return false;
 				}
 
@@ -777,7 +777,7 @@ namespace Sage.ClassConversion
 				}
 				if( !valid )
 				{
-					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", "07.00.000", path1 );
+					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", "07.00.000", pathInstallation );
 					return false;
 				}
 

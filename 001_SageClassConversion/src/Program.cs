@@ -29,8 +29,7 @@ namespace Sage.ClassConversion
 				catch
 				{
 				}
-				string mess = Sage.ClassConversion.Tools.TraceError(e);
-				System.Windows.Forms.MessageBox.Show(mess, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				System.Windows.Forms.MessageBox.Show(Sage.ClassConversion.Tools.TraceError(e), caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 		}
 	}

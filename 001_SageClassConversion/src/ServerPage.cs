@@ -421,8 +421,8 @@ namespace Sage.ClassConversion
 				
 				if (Setup.OnlyConvertDatabases)
 				{
-					string picketTip = Setup.InstallType == Setup.InstallTypeEnum.Client ? "de cliente" : Setup.InstallType == Setup.InstallTypeEnum.Server ? "de servidor" : "personalizada";
-					string message = "¿Desea iniciar la instalación " + picketTip + "?";
+					string type = Setup.InstallType == Setup.InstallTypeEnum.Client ? "de cliente" : Setup.InstallType == Setup.InstallTypeEnum.Server ? "de servidor" : "personalizada";
+					string message = "¿Desea iniciar la instalación " + type + "?";
 
 					if (Setup.InstallType == Setup.InstallTypeEnum.Server ||
 						Setup.InstallType == Setup.InstallTypeEnum.Custom && Setup.DataCustom.Database)

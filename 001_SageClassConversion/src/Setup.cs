@@ -338,12 +338,12 @@ namespace Sage.ClassConversion
         /// <summary>
         /// Hora del último cambio de mensaje.
         /// </summary>
-        private static DateTime _startDate = DateTime.Now;
+        private static DateTime _lastMessageRefresh = DateTime.Now;
 
         /// <summary>
         /// Hora del último refresco de la barra.
         /// </summary>
-        private static DateTime _startDate2 = DateTime.Now;
+        private static DateTime _lastBarRefresh = DateTime.Now;
 
         /// <summary>
         /// Evento de fin de thread.
@@ -1020,7 +1020,7 @@ namespace Sage.ClassConversion
                 AddLogInformation(false);
                 
                 DateTime startConversion = DateTime.Now;
-                _startDate = startConversion;
+                _lastMessageRefresh = startConversion;
 
                 timer = new System.Windows.Forms.Timer();
                 timer.Interval = 250;
@@ -1063,9 +1063,9 @@ namespace Sage.ClassConversion
                         if (_cancelInstall) return false;
                     }
 
-                    // Moving _startDate back five minutes makes the next timer tick rotate the
-                    // progress message immediately once the user-blocking phase starts.
-                    _startDate = _startDate.AddMinutes(-5);
+                    // Moving _lastMessageRefresh back five minutes makes the next timer tick rotate
+                    // the progress message immediately once the user-blocking phase starts.
+                    _lastMessageRefresh = _lastMessageRefresh.AddMinutes(-5);
 
                     // Users are blocked before any database is touched. Every exit after this
                     // point must go through EnableUsers; the catch below and, after a cancel,
@@ -1084,7 +1084,7 @@ namespace Sage.ClassConversion
                     }
                     if (_cancelInstall) return false;
 
-                    _startDate = DateTime.Now;
+                    _lastMessageRefresh = DateTime.Now;
                 }
 
                 //Copiamos los archivos / actualizamos las aplicaciones
@@ -1205,12 +1205,12 @@ namespace Sage.ClassConversion
             try
             {
                 DateTime Value = DateTime.Now;
-                TimeSpan diff = Value.Subtract(_startDate);
+                TimeSpan diff = Value.Subtract(_lastMessageRefresh);
 
                 //Realizamos refrescos de los mensajes.
                 if (diff.TotalMinutes >= 5)
                 {
-                    _startDate = Value;
+                    _lastMessageRefresh = Value;
 
                     SetProgressMessage();
 
@@ -1218,9 +1218,9 @@ namespace Sage.ClassConversion
                     System.Threading.Thread.Sleep(10);
                 }
                 //Realizamos un refresco de la barra.
-                else if (Value.Subtract(_startDate2).TotalMinutes >= 1)
+                else if (Value.Subtract(_lastBarRefresh).TotalMinutes >= 1)
                 {
-                    _startDate2 = Value;
+                    _lastBarRefresh = Value;
                     _progressPage.Refresh();
 
                     Application.DoEvents();
@@ -1563,12 +1563,12 @@ namespace Sage.ClassConversion
                     StringBuilder sb = new StringBuilder(260);
 
                     //Escritorio común (CSIDL_COMMON_DESKTOPDIRECTORY).
-                    Tools.SHGetSpecialFolderPath(IntPtr.Zero, sb, 25, false);
-                    string Carpet = sb.ToString();
+                    Tools.SHGetSpecialFolderPath(IntPtr.Zero, sb, Tools.CSIDL_ALLUSERSDESKTOP, false);
+                    string strFolder = sb.ToString();
 
                     //Creamos el acceso en el escritorio común.
-                    Shortcut.Create(Carpet, Consts.ProductName.Current, Consts.Files.Current, PathApplication.Path);
-                    string[] arrFiles = Directory.GetFiles(Carpet, "*.lnk");
+                    Shortcut.Create(strFolder, Consts.ProductName.Current, Consts.Files.Current, PathApplication.Path);
+                    string[] arrFiles = Directory.GetFiles(strFolder, "*.lnk");
 
                     //Recorremos los accesos buscando los antiguos para eliminarlos.
                     foreach (string strFileName in arrFiles)
@@ -1587,14 +1587,14 @@ namespace Sage.ClassConversion
 
                     //Grupo de programas común (CSIDL_COMMON_PROGRAMS).
                     sb = new StringBuilder(260);
-                    Tools.SHGetSpecialFolderPath(IntPtr.Zero, sb, 23, false);
-                    Carpet = sb.ToString();
-                    Carpet = Path.Combine(Carpet, "Sage");
-                    Carpet = Path.Combine(Carpet, Consts.ProductName.Current);
-                    Directory.CreateDirectory(Carpet);
+                    Tools.SHGetSpecialFolderPath(IntPtr.Zero, sb, Tools.CSIDL_ALLUSERSPROGRAMS, false);
+                    strFolder = sb.ToString();
+                    strFolder = Path.Combine(strFolder, "Sage");
+                    strFolder = Path.Combine(strFolder, Consts.ProductName.Current);
+                    Directory.CreateDirectory(strFolder);
 
                     //Creamos el acceso en el grupo de programas.
-                    Shortcut.Create(Carpet, Consts.ProductName.Current, Consts.Files.Current, PathApplication.Path);
+                    Shortcut.Create(strFolder, Consts.ProductName.Current, Consts.Files.Current, PathApplication.Path);
 
                     //Recogemos los atajos del acceso de Logic y esperamos hasta que se elimine.
                     string strAccess = Path.Combine(sb.ToString(), "Sage\\" + SageRegistry.Name);
@@ -1626,11 +1626,11 @@ namespace Sage.ClassConversion
                                     strAux = strAux.Replace(strAccess, "");
                                     if (strAux.Length == 0)
                                     {
-                                        strAux = Carpet;
+                                        strAux = strFolder;
                                     }
                                     else
                                     {
-                                        strAux = Carpet + strAux;
+                                        strAux = strFolder + strAux;
                                     }
 
                                     //Creamos la subcarpeta si no existe.
@@ -1740,8 +1740,7 @@ namespace Sage.ClassConversion
                 {
                     string strTypeInst = InstallType == InstallTypeEnum.Client ? "de cliente" : (InstallType == InstallTypeEnum.Server ? "de servidor" : "personalizada");
                     string strInicioInstalacion = String.Format("Se inicia la instalación {0} de {1} a {2} / versión {3}", strTypeInst, InstallName, SageRegistry.Name, SageRegistry.Version);
-                    string strInicioInstalacion2 = strInicioInstalacion + (!OnlyConvertDatabases ? "" : " para convertir otras bases de datos.");
-                    StackErrorCollection.AddInformation(Setup.InstallProcessEnum.Install, strInicioInstalacion2);
+                    StackErrorCollection.AddInformation(Setup.InstallProcessEnum.Install, strInicioInstalacion + (!OnlyConvertDatabases ? "" : " para convertir otras bases de datos."));
                 }
             }
             catch
@@ -1879,9 +1878,8 @@ namespace Sage.ClassConversion
 
                         StackErrorCollection.AddInformation(String.Format("Convirtiendo la base de datos [{0}] a {1}.", data.Catalog, Consts.ProductName.Current));
 
-                        // 60 * 60 * 3 = 10800 seconds, which is three hours per command on this
-                        // connection.
-                        data.DataAccess.Timeout = (((60 * 60) * 3));
+                        // Three hours per command on this connection.
+                        data.DataAccess.Timeout = Consts.SQLProperties.Timeout;
 
                         bCancel = false;
                         CountRetry = 0;
@@ -1970,7 +1968,7 @@ namespace Sage.ClassConversion
                         // The second phase only runs while less than 1.5 hours have passed since
                         // startConversion. For example, if the first phase of the databases took 2
                         // hours in total, no database gets the second phase.
-                        if (currHour.Subtract(startDate).TotalHours < 1.5)
+                        if (currHour.Subtract(startDate).TotalHours < Consts.Requires.Duration)
                         {
                             //segundo proceso de la conversión de la CARA
                             bCancel = false;
@@ -2046,7 +2044,7 @@ namespace Sage.ClassConversion
 
                         StackErrorCollection.AddInformation(String.Format("Eliminando datos temporales de la base de datos [{0}].", data.Catalog));
 
-                        data.DataAccess.Timeout = (((60 * 60) * 3));
+                        data.DataAccess.Timeout = Consts.SQLProperties.Timeout;
 
                         bCancel = false;
                         CountRetry = 0;
@@ -2162,8 +2160,7 @@ namespace Sage.ClassConversion
                     FilePath = Path.Combine(PathInstall, "InstalarClass.cfg");
                 }
 
-                object Value = (ConfigurationCfg)Tools.DeserializeXML(FilePath, typeof(ConfigurationCfg));
-                return (ConfigurationCfg)Value;
+                return (ConfigurationCfg)Tools.DeserializeXML(FilePath, typeof(ConfigurationCfg));
             }
             catch
             {
@@ -2465,8 +2462,7 @@ namespace Sage.ClassConversion
                 try
                 {
                     //Obtenemos la información de configuración.
-                    Object Value = (ConfigurationCfg)Tools.DeserializeXML(fileName, typeof(ConfigurationCfg));
-                    ConfigurationCfg SetupCfg = (ConfigurationCfg)Value;
+                    ConfigurationCfg SetupCfg = (ConfigurationCfg)Tools.DeserializeXML(fileName, typeof(ConfigurationCfg));
 
                     //Modificamos la información de la aplicación.
                     SetupCfg.AppName = Consts.ProductName.Current;
@@ -2639,8 +2635,7 @@ namespace Sage.ClassConversion
                 // front. The search terms are used as regex patterns.
                 if (Regex.IsMatch(text, search, RegexOptions.IgnoreCase))
                 {
-                    string retorno = Regex.Replace(text, search, Consts.ProductName.Current, RegexOptions.IgnoreCase);
-                    return retorno;
+                    return Regex.Replace(text, search, Consts.ProductName.Current, RegexOptions.IgnoreCase);
                 }
             }
             return text;

@@ -52,7 +52,7 @@ namespace Sage.ClassConversion
 
     [System.Runtime.InteropServices.DllImport("Netapi32", CharSet = System.Runtime.InteropServices.CharSet.Auto, SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern int NetServerEnum(string ServerNane, int dwLevel, ref IntPtr pBuf, int dwPrefMaxLen, out int dwEntriesRead, out int dwTotalEntries, int dwServerType, string domain, out int dwResumeHandle);
+    public static extern int NetServerEnum(string ServerName, int dwLevel, ref IntPtr pBuf, int dwPrefMaxLen, out int dwEntriesRead, out int dwTotalEntries, int dwServerType, string domain, out int dwResumeHandle);
 
     [System.Runtime.InteropServices.DllImport("Netapi32", SetLastError = true)]
     [System.Security.SuppressUnmanagedCodeSecurity]
@@ -459,8 +459,7 @@ namespace Sage.ClassConversion
           {
             // Substring(3) drops the drive letter, colon and separator, so "Z:\Data\A" becomes
             // "<remote>\Data\A".
-            string ZFilePath = System.IO.Path.Combine(sb.ToString().TrimEnd(), originalPath.Substring(3));
-            return ZFilePath;
+            return System.IO.Path.Combine(sb.ToString().TrimEnd(), originalPath.Substring(3));
           }
 
           if (CheckLocalDrive(originalPath))
@@ -2158,12 +2157,12 @@ namespace Sage.ClassConversion
         // SqlException number -2 is the client-side command timeout. The timeout rises from the
         // default to 3 hours, then to 6 hours, and the whole procedure is recreated and rerun. A
         // timeout at 6 hours is thrown like any other error.
-        if (ex.Number == -2 && dataAccess.Timeout < 3600 * 6)
+        if (ex.Number == -2 && dataAccess.Timeout < Consts.SQLProperties.MaxTimeout)
         {
           if (dataAccess.Timeout == Consts.SQLProperties.DefaultTimeout)
-            dataAccess.Timeout = 3600 * 3;
-          else if (dataAccess.Timeout == (3600 * 3))
-            dataAccess.Timeout = 3600 * 6;
+            dataAccess.Timeout = Consts.SQLProperties.Timeout;
+          else if (dataAccess.Timeout == Consts.SQLProperties.Timeout)
+            dataAccess.Timeout = Consts.SQLProperties.MaxTimeout;
           DoConversionSP(dataAccess);
         }
         else
@@ -2205,12 +2204,12 @@ namespace Sage.ClassConversion
       }
       catch (SqlException ex)
       {
-        if (ex.Number == -2 && dataAccess.Timeout < 3600 * 6)
+        if (ex.Number == -2 && dataAccess.Timeout < Consts.SQLProperties.MaxTimeout)
         {
           if (dataAccess.Timeout == Consts.SQLProperties.DefaultTimeout)
-            dataAccess.Timeout = 3600 * 3;
-          else if (dataAccess.Timeout == (3600 * 3))
-            dataAccess.Timeout = 3600 * 6;
+            dataAccess.Timeout = Consts.SQLProperties.Timeout;
+          else if (dataAccess.Timeout == Consts.SQLProperties.Timeout)
+            dataAccess.Timeout = Consts.SQLProperties.MaxTimeout;
           DoConversionSP_Done(dataAccess);
         }
         else
@@ -3689,7 +3688,7 @@ namespace Sage.ClassConversion
 
         fileVersionInI = Path.Combine(Path.GetTempPath(), "Version.ini");
         Sage.Zip.SageZip zipInstall = new Sage.Zip.SageZip(fileName);
-        zipInstall.Extract(Path.GetTempPath(), (byte)2, "Version.ini", null);
+        zipInstall.Extract(Path.GetTempPath(), 2, "Version.ini", null);
         if (File.Exists(fileVersionInI))
         {
           fileVersionInstall = IniFiles.IniGet(fileVersionInI, Consts.License.ServiceName, "Version");
@@ -3863,7 +3862,7 @@ namespace Sage.ClassConversion
               nFilesInstall--;
           }
 
-          int nFilesInstalled = zipInstall.Extract(sPath, (byte)2, null, null);
+          int nFilesInstalled = zipInstall.Extract(sPath, 2, null, null);
           // The extraction must write every non-directory entry, or the install is treated as
           // failed.
           if (nFilesInstalled == 0 || nFilesInstall != nFilesInstalled)
@@ -3979,7 +3978,7 @@ namespace Sage.ClassConversion
 
           string fileVersionInstall2 = Path.Combine(Path.GetTempPath(), "Version.ini");
           Sage.Zip.SageZip zipInstall = new Sage.Zip.SageZip(fileZip);
-          zipInstall.Extract(Path.GetTempPath(), (byte)2, "Version.ini", null);
+          zipInstall.Extract(Path.GetTempPath(), 2, "Version.ini", null);
           string versionInstall = "";
           if (File.Exists(fileVersionInstall2))
           {
@@ -4051,7 +4050,7 @@ namespace Sage.ClassConversion
               nFilesInstall--;
           }
 
-          int nFilesInstalled = zipInstall.Extract(sPath, (byte)2, null, null);
+          int nFilesInstalled = zipInstall.Extract(sPath, 2, null, null);
           if (nFilesInstalled == 0 || nFilesInstall != nFilesInstalled)
           {
             throw new Exception(string.Format("No se ha podido instalar el servidor de Sage Search."));

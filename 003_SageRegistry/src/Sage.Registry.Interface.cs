@@ -680,8 +680,7 @@ namespace Sage.Registry
 			// El objeto que pasamos es de tipo COM?
 			if (string.Compare(t.FullName, "System.__ComObject", false, CultureInfo.InvariantCulture) == 0)
 			{
-				object resultado1 = t.InvokeMember(propertyName, BindingFlags.GetProperty, null, o, null);
-				return(resultado1);
+				return(t.InvokeMember(propertyName, BindingFlags.GetProperty, null, o, null));
 			}
 
 			// El objeto que pasamos es de tipo Type?
@@ -760,8 +759,7 @@ namespace Sage.Registry
 			if (string.Compare(o.GetType().FullName, "System.__ComObject", false, CultureInfo.InvariantCulture) == 0)
 			{
 				// COM methods are called by name with no arguments.
-				object resultado1 = t.InvokeMember(methodName, BindingFlags.InvokeMethod, null, o, null);
-				return(resultado1);
+				return(t.InvokeMember(methodName, BindingFlags.InvokeMethod, null, o, null));
 			}
 
 			// El objeto que pasamos es de tipo Type?
