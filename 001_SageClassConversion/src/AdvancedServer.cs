@@ -488,7 +488,7 @@ namespace Sage.ClassConversion
                     // The catalog query uses the row's sage password, replacing the sa password
                     // read above, together with a fixed login name.
                     sPwdSa = row.Cells["pwdsage"].Value.ToString();
-                    _listDataBases = Tools.GetCatalogs(sSource, "logic", sPwdSa, false);
+                    _listDataBases = Tools.GetCatalogs(sSource, Consts.SQLLogins.logic, sPwdSa, false);
                     _currentServer = sSource;
                     Cursor = Cursors.Default;
                 }

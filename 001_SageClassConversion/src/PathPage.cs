@@ -290,14 +290,14 @@ namespace Sage.ClassConversion
                 if (!Tools.CheckLocalDrive(sText)) { throw new ArgumentException(@"Solo se permiten unidades locales."); }
 
                 // The folder is accepted if any one of the three executables exists in it.
-                if (!File.Exists(Path.Combine(sText, "Logic.exe")) && !File.Exists(Path.Combine(sText, "Murano.exe")) && !File.Exists(Path.Combine(sText, "Despachos.exe")))
+                if (!File.Exists(Path.Combine(sText, Consts.Files.LogicClass)) && !File.Exists(Path.Combine(sText, Consts.Files.Murano)) && !File.Exists(Path.Combine(sText, Consts.Files.Despachos)))
                 {
                     // A null registry name becomes "" so the comparisons below (case-insensitive)
                     // work. A recognised name is named in the message; any other name gets the
                     // generic "Logic Class" text.
                     string sName = Setup.SageRegistry.Name ?? "";
-                    if (string.Compare(sName, "Logic Class", true) == 0 || string.Compare(sName, "Class Express", true) == 0 ||
-                        string.Compare(sName, "Sage Murano", true) == 0 || string.Compare(sName, "Sage Despachos", true) == 0)
+                    if (string.Compare(sName, Consts.ProductName.LogicClass, true) == 0 || string.Compare(sName, Consts.ProductName.ClassExpress, true) == 0 ||
+                        string.Compare(sName, Consts.ProductName.Murano, true) == 0 || string.Compare(sName, Consts.ProductName.Despachos, true) == 0)
                     {
                         // Obligamos a la página a que se valide por si la instalación es correcta.
                         Setup.PathApplication.RequireAttention = true;
@@ -307,7 +307,7 @@ namespace Sage.ClassConversion
                     {
                         // Obligamos a la página a que se valide por si la instalación es correcta.
                         Setup.PathApplication.RequireAttention = true;
-                        throw new ArgumentException(string.Format(@"No se ha detectado una instalación de {0} en la carpeta {1}.", "Logic Class", sText));
+                        throw new ArgumentException(string.Format(@"No se ha detectado una instalación de {0} en la carpeta {1}.", Consts.ProductName.LogicClass, sText));
                     }
                 }
 

@@ -249,8 +249,8 @@ namespace Sage.ClassConversion
 			// Only Logic Class and Class Express can be converted. The current product leads to
 			// the database-only path, and anything else, including an empty name, is reported as
 			// missing.
-			if( string.Compare( productName, "Logic Class", true ) != 0 &&
-				string.Compare( productName, "Class Express", true ) != 0 )
+			if( string.Compare( productName, Consts.ProductName.LogicClass, true ) != 0 &&
+				string.Compare( productName, Consts.ProductName.ClassExpress, true ) != 0 )
 			{
 				// Caso en el que sólo se quiera convertir bases de datos
 				if( string.Compare( productName, Consts.ProductName.Current, true ) == 0 )
@@ -270,7 +270,7 @@ namespace Sage.ClassConversion
 
 				// Falta producto
 				this.pictureBox0.Image = this.B_ERROR;
-				this.label0.Text = string.Format( "No se ha detectado una instalación de {0} en este equipo.", "Logic Class" );
+				this.label0.Text = string.Format( "No se ha detectado una instalación de {0} en este equipo.", Consts.ProductName.LogicClass );
 				// GetProductName never returns null, so calling Trim here cannot throw.
 				if( !string.IsNullOrEmpty( productName.Trim() ) ) this.label0.Text += Environment.NewLine + Environment.NewLine + string.Format( "Tiene instalado {0}.", productName );
 				StackErrorCollection.AddError( Setup.InstallProcessEnum.Verificate, 0, this.label0.Text, false );
@@ -286,7 +286,7 @@ namespace Sage.ClassConversion
 			if( Setup.InstallMode != Setup.InstallModeEnum.Update )
 			{
 				this.pictureBox0.Image = this.B_ERROR;
-				this.label0.Text = string.Format( "No se ha detectado una instalación de {0} en este equipo.", "Logic Class" ) +
+				this.label0.Text = string.Format( "No se ha detectado una instalación de {0} en este equipo.", Consts.ProductName.LogicClass ) +
 					Environment.NewLine + Environment.NewLine + "No parece estar instalada correctamente.";
 				StackErrorCollection.AddError( Setup.InstallProcessEnum.Verificate, 0, this.label0.Text, false );
 
@@ -298,11 +298,11 @@ namespace Sage.ClassConversion
 			}
 
 			// Actualización, comprobar si la app ya está instalada
-			string fileName = Path.Combine( Setup.SageRegistry.Global.Paths.PathPrograms, "Logic.exe" );
+			string fileName = Path.Combine( Setup.SageRegistry.Global.Paths.PathPrograms, Consts.Files.LogicClass );
 			if( !File.Exists( fileName ) )
 			{
 				this.pictureBox0.Image = this.B_ERROR;
-				this.label0.Text = string.Format( "No se ha detectado una instalación de {0} en este equipo.", "Logic Class" ) +
+				this.label0.Text = string.Format( "No se ha detectado una instalación de {0} en este equipo.", Consts.ProductName.LogicClass ) +
 					Environment.NewLine + Environment.NewLine +
 					string.Format( "No existe '{0}' en '{1}'.", Path.GetFileName( fileName ), Path.GetDirectoryName( fileName ) );
 				StackErrorCollection.AddError( Setup.InstallProcessEnum.Verificate, 0, this.label0.Text, false );
@@ -315,7 +315,7 @@ namespace Sage.ClassConversion
 			}
 
 			this.pictureBox0.Image = this.B_OK;
-			this.label0.Text = string.Format( "Se ha detectado una instalación de {0} en este equipo.", "Logic Class" );
+			this.label0.Text = string.Format( "Se ha detectado una instalación de {0} en este equipo.", Consts.ProductName.LogicClass );
 			StackErrorCollection.AddInformation( Setup.InstallProcessEnum.Verificate, this.label0.Text );
 
 			// Controlar si está instalada la app y la versión es correcta
@@ -324,8 +324,8 @@ namespace Sage.ClassConversion
 				Version version = this.DetectMaxApplication();
 				// When neither the registry nor any application records a version,
 				// DetectMaxApplication returns 0.0. That result fails this 7.0 minimum check.
-				if( version.CompareTo( new Version( "07.00.000" ) ) < 0 )
-					throw new Exception( string.Format( "Se requiere tener instalada la versión {0}", "07.00.000" ) );
+				if( version.CompareTo( new Version( Consts.Requires.Version ) ) < 0 )
+					throw new Exception( string.Format( "Se requiere tener instalada la versión {0}", Consts.Requires.Version ) );
 			}
 			catch( Exception ex )
 			{
@@ -609,7 +609,7 @@ namespace Sage.ClassConversion
 			try
 			{
 				// Existe el directorio master installation ??
-				string pathInstallation = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, "Installation" );
+				string pathInstallation = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, Consts.Paths.NewInstala );
 				if( !Directory.Exists( pathInstallation ) )
 				{
 					message = string.Format( "No existe el directorio {0} en '{1}'.", Path.GetFileName( pathInstallation ), Path.GetDirectoryName( pathInstallation ) );
@@ -617,7 +617,7 @@ namespace Sage.ClassConversion
 				}
 
 				// Leer versión y validar contenido
-				bool isVersion = ( dataCfg == null ) ? false : true;
+				bool isVersion = dataCfg != null;
 				if( isVersion )
 				{
 					try
@@ -628,7 +628,7 @@ namespace Sage.ClassConversion
 						// "07.00", which Version reads as 7.0. A stored "07.01.123" becomes 7.1
 						// and passes. A value shorter than five characters makes Substring throw,
 						// and the catch turns that into a failed check.
-						isVersion = ( version.CompareTo( new Version( "07.00.000".Substring( 0, 5 ) ) ) < 0 ) ? false : true;
+						isVersion = version.CompareTo( new Version( Consts.Requires.VersionMaster.Substring( 0, 5 ) ) ) >= 0;
 					}
 					catch
 					{
@@ -637,7 +637,7 @@ namespace Sage.ClassConversion
 				}
 				if( !isVersion )
 				{
-					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", "07.00.000", pathInstallation );
+					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", Consts.Requires.VersionMaster, pathInstallation );
 					return false;
 				}
 				
@@ -651,7 +651,7 @@ namespace Sage.ClassConversion
 					return false;
 				}
 
-				string fileName = Path.Combine( path, "contents.txt" );
+				string fileName = Path.Combine( path, Consts.Files.ContentsTxt );
 				if( !File.Exists( fileName ) )
 				{
 					message = string.Format( "Se ha detectado la versión {0} en el directorio compartido. No existe '{1}' en '{2}'.",
@@ -660,8 +660,8 @@ namespace Sage.ClassConversion
 					return false;
 				}
 
-				path = Path.Combine( path, "Entorno" );
-				fileName = Path.Combine( path, "contents.txt" );
+				path = Path.Combine( path, Consts.Paths.Entorno );
+				fileName = Path.Combine( path, Consts.Files.ContentsTxt );
 				if( !File.Exists( fileName ) )
 				{
 					message = string.Format( "Se ha detectado la versión {0} en el directorio compartido. No existe '{1}' en '{2}'.",
@@ -674,14 +674,14 @@ namespace Sage.ClassConversion
 				string[] vrsComp = strVrs.Split( ';' );
 				// Split always returns at least one element, so this is always true. An empty
 				// value is caught as "0.0" and fails the minimum check.
-				isVersion = ( vrsComp.Length > 0 ) ? true : false;
+				isVersion = vrsComp.Length > 0;
 				if( isVersion )
 				{
 					try
 					{
 						string strVersion = string.IsNullOrEmpty( vrsComp[0] ) ? "0.0" : vrsComp[0];
 						Version version = new Version( strVersion.Substring( 0, 5 ) );
-						isVersion = ( version.CompareTo( new Version( "07.00.000".Substring( 0, 5 ) ) ) < 0 ) ? false : true;
+						isVersion = version.CompareTo( new Version( Consts.Requires.VersionMaster.Substring( 0, 5 ) ) ) >= 0;
 					}
 					catch
 					{
@@ -691,12 +691,12 @@ namespace Sage.ClassConversion
 				if( !isVersion )
 				{
 					message = string.Format( "Se ha detectado la versión {0} en el directorio compartido. No se ha podido validar con la versión mínima requerida ({1}) en '{2}'.",
-						dataCfg.Version, "07.00.000", fileName );
+						dataCfg.Version, Consts.Requires.VersionMaster, fileName );
 
 					return false;
 				}
 
-				fileName = Path.Combine( path, "Files.zip" );
+				fileName = Path.Combine( path, Consts.Files.FilesZip );
 				if( !File.Exists( fileName ) )
 				{
 					message = string.Format( "Se ha detectado la versión {0} en el directorio compartido. No existe '{1}' en '{2}'.",
@@ -714,7 +714,7 @@ namespace Sage.ClassConversion
 				{
 					// The match requires a leading slash, so the DLL must sit inside a folder of
 					// the archive. An entry at the archive root does not match.
-					if( entry.Name.EndsWith( "/sgPlatformM.dll", StringComparison.InvariantCultureIgnoreCase ) )
+					if( entry.Name.EndsWith( "/" + Consts.Files.HiddenMurano, StringComparison.InvariantCultureIgnoreCase ) )
 					{
 						isVersion = true;
 						break;
@@ -747,7 +747,7 @@ namespace Sage.ClassConversion
 			try
 			{
 				// Existe el directorio master installation ??
-				string pathInstallation = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, "Installation" );
+				string pathInstallation = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, Consts.Paths.NewInstala );
 				if( !Directory.Exists( pathInstallation ) )
 				{
 					message = string.Format( "No existe el directorio {0} en '{1}'.", Path.GetFileName( pathInstallation ), Path.GetDirectoryName( pathInstallation ) );
@@ -756,7 +756,7 @@ namespace Sage.ClassConversion
 
 				// Leer versión
 				bool isVersion = false;
-				bool valid = ( dataCfg == null ) ? false : true;
+				bool valid = dataCfg != null;
 				if( valid )
 				{
 					try
@@ -766,7 +766,7 @@ namespace Sage.ClassConversion
 						// This uses strict "greater than", unlike DetectMaster's "not less than".
 						// A master of exactly 7.0 therefore needs no update package, and the
 						// update checks below run only for versions above 7.0.
-						isVersion = ( version.CompareTo( new Version( "07.00.000".Substring( 0, 5 ) ) ) > 0 ) ? true : false;
+						isVersion = version.CompareTo( new Version( Consts.Requires.VersionMaster.Substring( 0, 5 ) ) ) > 0;
 
 						valid = true;
 					}
@@ -777,7 +777,7 @@ namespace Sage.ClassConversion
 				}
 				if( !valid )
 				{
-					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", "07.00.000", pathInstallation );
+					message = string.Format( "No se ha podido determinar la versión mínima requerida ({0}) en '{1}'.", Consts.Requires.VersionMaster, pathInstallation );
 					return false;
 				}
 
@@ -794,7 +794,7 @@ namespace Sage.ClassConversion
 						return false;
 					}
 
-					string fileName = Path.Combine( path, "contents.txt" );
+					string fileName = Path.Combine( path, Consts.Files.ContentsTxt );
 					if( !File.Exists( fileName ) )
 					{
 						message = string.Format( "Se ha detectado la versión {0} en el directorio compartido. No existe '{1}' en '{2}'.",
@@ -805,7 +805,7 @@ namespace Sage.ClassConversion
 
 					string strVrs = IniFiles.IniGet( fileName, "Aplica1", "Version", "" );
 					string[] vrsComp = strVrs.Split( ';' );
-					valid = ( vrsComp.Length > 0 ) ? true : false;
+					valid = vrsComp.Length > 0;
 					if( valid )
 					{
 						try
@@ -815,7 +815,7 @@ namespace Sage.ClassConversion
 							// The update package must also be above 7.0. An update marked exactly
 							// 07.00 is rejected here, even though a master at that version is
 							// accepted.
-							valid = ( version.CompareTo( new Version( "07.00.000".Substring( 0, 5 ) ) ) > 0 ) ? true : false;
+							valid = version.CompareTo( new Version( Consts.Requires.VersionMaster.Substring( 0, 5 ) ) ) > 0;
 						}
 						catch
 						{
@@ -848,7 +848,7 @@ namespace Sage.ClassConversion
 		private bool DetectLicenseService( out string fileName )
 		{
 			string path = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, Consts.Paths.GetRequirements() );
-			fileName = Path.Combine( path, "SageLicService.zip" );
+			fileName = Path.Combine( path, Consts.Files.LicenseServiceZip );
 
 			return File.Exists( fileName );
 		}
@@ -856,7 +856,7 @@ namespace Sage.ClassConversion
 		private bool DetectSageSearchService( out string fileName )
 		{
 			string path = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, Consts.Paths.GetRequirements() );
-			fileName = Path.Combine( path, "SageSearchService.zip" );
+			fileName = Path.Combine( path, Consts.Files.SearchServiceZip );
 
 			return File.Exists( fileName );
 		}
@@ -864,7 +864,7 @@ namespace Sage.ClassConversion
 		private bool DetectSageSubscriptions( out string fileName )
 		{
 			string path = Path.Combine( Setup.SageRegistry.Global.Paths.PathServer, Consts.Paths.GetRequirements() );
-			fileName = Path.Combine( path, "SageSubscriptions.zip" );
+			fileName = Path.Combine( path, ToolsSubscription.SubscriptionZip );
 
 			return File.Exists( fileName );
 		}

@@ -588,7 +588,7 @@ namespace Sage.ClassConversion
                 bool useSa = false;
                 // useSa is fixed to false, so catalogs are always listed with the "logic" login
                 // and pwdsage, falling back to the typed password when that is empty.
-                string userId = useSa ? "sa" : "logic";
+                string userId = useSa ? Consts.SQLLogins.sa : Consts.SQLLogins.logic;
                 string password = useSa ? _dataList.pwdsa : _dataList.pwdsage;
                 if (string.IsNullOrEmpty(password))
                     password = installPasswordTextBox.Text;

@@ -1059,7 +1059,7 @@ namespace Sage.ClassConversion
                         if (_cancelInstall) return false;
 
                         //Se instala el Sage Search Server, anteriormente Collator.
-                        Tools.InstallSageSearchServer(InstServer, Convert.ToInt32("9990"), false);
+                        Tools.InstallSageSearchServer(InstServer, Convert.ToInt32(Consts.SageSearch.Port), false);
                         if (_cancelInstall) return false;
                     }
 
@@ -1102,7 +1102,7 @@ namespace Sage.ClassConversion
                     if (_cancelInstall) return false;
 
                     //Instalamos Murano Desktop si procede.
-                    string PathInstallDesktop = Path.Combine(PathShared.Path, "Installation");
+                    string PathInstallDesktop = Path.Combine(PathShared.Path, Consts.Paths.NewInstala);
                     string PathSharedExtra = Path.GetDirectoryName(InstallPathBasic);
                     ToolsSubscription tools = new ToolsSubscription(PathInstallDesktop, PathSharedExtra);
                     tools.Install(false);
@@ -1261,8 +1261,8 @@ namespace Sage.ClassConversion
                     if (Status == 0)
                     {
                         //Paso 1.- Sobreescribimos sgPlatformL.dll para evitar errores en el renombrado del Logic.
-                        string SourceApplication = Path.Combine(PathApplication.Path, "Logic.exe");
-                        string TargetApplication = Path.Combine(PathApplication.Path, "sgPlatformL.dll");
+                        string SourceApplication = Path.Combine(PathApplication.Path, Consts.Files.LogicClass);
+                        string TargetApplication = Path.Combine(PathApplication.Path, Consts.Files.HiddenLogicClass);
 
                         //Attributes de Normal
                         if (System.IO.File.Exists(TargetApplication))
@@ -1279,20 +1279,20 @@ namespace Sage.ClassConversion
                         string[] arrFileList =
                             {
                                 //Renombramos el Logic por Murano.
-                                Path.Combine(PathApplication.Path, "Logic.exe"),
-                                Path.Combine(PathApplication.Path, "Logic.exe").Replace(".exe", "2.exe"),
-                                Path.Combine(PathApplication.Path, "sgPlatformM.dll"),
-                                Path.Combine(PathApplication.Path, "Murano.exe"),
-                                Path.Combine(PathApplication.Path, "Murano.exe").Replace(".exe", "2.exe"),
-                                Path.Combine(PathApplication.Path, "sgTrayM.dll"),
-                                Path.Combine(PathApplication.Path, "MuranoTray.exe"),
+                                Path.Combine(PathApplication.Path, Consts.Files.LogicClass),
+                                Path.Combine(PathApplication.Path, Consts.Files.LogicClass).Replace(".exe", "2.exe"),
+                                Path.Combine(PathApplication.Path, Consts.Files.HiddenMurano),
+                                Path.Combine(PathApplication.Path, Consts.Files.Murano),
+                                Path.Combine(PathApplication.Path, Consts.Files.Murano).Replace(".exe", "2.exe"),
+                                Path.Combine(PathApplication.Path, Consts.Files.HiddenMuranoTray),
+                                Path.Combine(PathApplication.Path, Consts.Files.MuranoTray),
 
                                 //Renombramos el AgentGold por Despachos.
-                                Path.Combine(PathApplication.Path, "sgPlatformD.dll"),
-                                Path.Combine(PathApplication.Path, "Despachos.exe"),
-                                Path.Combine(PathApplication.Path, "Despachos.exe").Replace(".exe", "2.exe"),
-                                Path.Combine(PathApplication.Path, "sgTrayD.dll"),
-                                Path.Combine(PathApplication.Path, "DespachosTray.exe")
+                                Path.Combine(PathApplication.Path, Consts.Files.HiddenDespachos),
+                                Path.Combine(PathApplication.Path, Consts.Files.Despachos),
+                                Path.Combine(PathApplication.Path, Consts.Files.Despachos).Replace(".exe", "2.exe"),
+                                Path.Combine(PathApplication.Path, Consts.Files.HiddenDespachosTray),
+                                Path.Combine(PathApplication.Path, Consts.Files.DespachosTray)
                             };
 
                         foreach (string psFile in arrFileList)
@@ -1316,8 +1316,8 @@ namespace Sage.ClassConversion
                     if (Status == 2)
                     {
                         //Archivos a descomprimir de forma general.
-                        lstFiles.Add("sgPlatformM.dll");
-                        lstFiles.Add("sgTrayM.dll");
+                        lstFiles.Add(Consts.Files.HiddenMurano);
+                        lstFiles.Add(Consts.Files.HiddenMuranoTray);
 
                         //Creamos nuevamente la carpeta temporal.
                         if (!Directory.Exists(PathUpdateEmpresa))
@@ -1327,8 +1327,8 @@ namespace Sage.ClassConversion
 
                         //Obtenemos los archivos de Files.zip.
                         string SourceFile = Path.Combine(PathShared.Path, Consts.Paths.GetMaster());
-                        SourceFile = Path.Combine(SourceFile, "Entorno");
-                        SourceFile = Path.Combine(SourceFile, "Files.zip");
+                        SourceFile = Path.Combine(SourceFile, Consts.Paths.Entorno);
+                        SourceFile = Path.Combine(SourceFile, Consts.Files.FilesZip);
                         
                         //Si no existe, es que se trata de una instalación personalizada de los componentes 
                         if (!File.Exists(SourceFile))
@@ -1356,8 +1356,8 @@ namespace Sage.ClassConversion
                     {
                         //Nos aseguramos que están los archivos últimos de Files.zip.
                         string SourceFile = Path.Combine(PathShared.Path, Consts.Paths.GetUpdate());
-                        SourceFile = Path.Combine(SourceFile, "Entorno");
-                        SourceFile = Path.Combine(SourceFile, "Files.zip");
+                        SourceFile = Path.Combine(SourceFile, Consts.Paths.Entorno);
+                        SourceFile = Path.Combine(SourceFile, Consts.Files.FilesZip);
                         if (File.Exists(SourceFile))
                         {
                             //Descomprimimos los archivos de esta versión.
@@ -1377,9 +1377,9 @@ namespace Sage.ClassConversion
                         List<string> arrFiles = new List<string>();
 
                         //Aplicaciones.
-                        arrFiles.Add("sgPlatformM.dll|" + "Murano.exe");
-                        arrFiles.Add("sgPlatformM.dll|" + "Murano.exe".Replace(".exe", "2.exe"));
-                        arrFiles.Add("sgTrayM.dll|" + "MuranoTray.exe");
+                        arrFiles.Add(Consts.Files.HiddenMurano + "|" + Consts.Files.Murano);
+                        arrFiles.Add(Consts.Files.HiddenMurano + "|" + Consts.Files.Murano.Replace(".exe", "2.exe"));
+                        arrFiles.Add(Consts.Files.HiddenMuranoTray + "|" + Consts.Files.MuranoTray);
 
 
                         //Recorremos este listado, compoprobando las versiones.
@@ -1429,7 +1429,7 @@ namespace Sage.ClassConversion
                     #region Activamos si procede MuranoTray
                     if (Status == 5)
                     {
-                        string PathFileAutoStart = Path.Combine(PathApplication.Path, "MuranoTray.exe");
+                        string PathFileAutoStart = Path.Combine(PathApplication.Path, Consts.Files.MuranoTray);
                         string NameAutoStart = "Sage Murano Tray";
                         
                         if (!File.Exists(PathFileAutoStart))
@@ -1450,7 +1450,7 @@ namespace Sage.ClassConversion
                     {
                         //Esto nos asegura que en el caso de que se haya pinzado con el antiguo(si es que no se ha pinzado este está bajado de atributos y no es necesario)
                         //la dll temporal utilizada, no intente pinzar la nueva y falle.
-                        string TargetApplication = Path.Combine(PathApplication.Path, "sgPlatformL.dll");
+                        string TargetApplication = Path.Combine(PathApplication.Path, Consts.Files.HiddenLogicClass);
                         if (File.Exists(TargetApplication))
                         {
                             //Attributes de Normal
@@ -1557,7 +1557,7 @@ namespace Sage.ClassConversion
                     SetProgressBar("Creando grupo de programas y accesos directos.", "", 0, 0, 0, false);
 
                     #region Crear nuevos accesos
-                    string SourceApplication = Path.Combine(PathApplication.Path, "Logic.exe");
+                    string SourceApplication = Path.Combine(PathApplication.Path, Consts.Files.LogicClass);
 
                     //Buffer para la ruta de la carpeta especial (MAX_PATH).
                     StringBuilder sb = new StringBuilder(260);
@@ -1619,7 +1619,7 @@ namespace Sage.ClassConversion
                             if (oShortcut != null)
                             {
                                 //Si no coincide lo añadimos en el apartado de programas.
-                                if ((String.Compare(SourceApplication, oShortcut.TargetPath, true) != 0) && (!Regex.IsMatch(oShortcut.Description, "Logic Class", RegexOptions.IgnoreCase)))
+                                if ((String.Compare(SourceApplication, oShortcut.TargetPath, true) != 0) && (!Regex.IsMatch(oShortcut.Description, Consts.ProductName.LogicClass, RegexOptions.IgnoreCase)))
                                 {
                                     //Obtenemos el atajo que deberemos crear.
                                     string strAux = Path.GetDirectoryName(oShortcut.FullName);
@@ -2150,14 +2150,14 @@ namespace Sage.ClassConversion
         {
             try
             {
-                string PathInstall = Path.Combine(SageRegistry.Global.Paths.PathServer, "Installation");
-                string FilePath = Path.Combine(PathInstall, "Instalar.cfg");
+                string PathInstall = Path.Combine(SageRegistry.Global.Paths.PathServer, Consts.Paths.NewInstala);
+                string FilePath = Path.Combine(PathInstall, Consts.Files.InstalarCfg);
 
                 // This falls back to InstalarClass.cfg when Instalar.cfg is missing. Any failure
                 // returns null, and DataCfg then tries again on its next access.
                 if (!File.Exists(FilePath))
                 {
-                    FilePath = Path.Combine(PathInstall, "InstalarClass.cfg");
+                    FilePath = Path.Combine(PathInstall, Consts.Files.InstalarClassCfg);
                 }
 
                 return (ConfigurationCfg)Tools.DeserializeXML(FilePath, typeof(ConfigurationCfg));
@@ -2215,9 +2215,9 @@ namespace Sage.ClassConversion
                 if (InstallType == InstallTypeEnum.Server || (InstallType == InstallTypeEnum.Custom && DataCustom.Database))
                 {
                     //Ruta de la carpeta de instalación.
-                    string PathInstall = Path.Combine(PathShared.Path, "Installation");
+                    string PathInstall = Path.Combine(PathShared.Path, Consts.Paths.NewInstala);
 
-                    string InstalarCfgFilePath = Path.Combine(PathInstall, "Instalar.cfg");
+                    string InstalarCfgFilePath = Path.Combine(PathInstall, Consts.Files.InstalarCfg);
                     // The configuration is updated before the licence file is copied, and a cancel
                     // in between skips the copy.
                     UpdateInstalarCfg(InstalarCfgFilePath);
@@ -2286,7 +2286,7 @@ namespace Sage.ClassConversion
 
             try
             {
-                string strPathInstall = Path.Combine(PathShared.Path, "Instala");
+                string strPathInstall = Path.Combine(PathShared.Path, Consts.Paths.Instala);
                 StackErrorCollection.AddInformation(InstallProcessEnum.Install, String.Format("Eliminando copias de soporte de versiones anteriores de '{0}'.", strPathInstall));
 
                 //Si existe la carpeta entramos, en otro caso sólo se actualizarán los archivos.
@@ -2479,7 +2479,7 @@ namespace Sage.ClassConversion
                         {
                             // Shortcut entries whose name mentions either old product name are
                             // removed. All others are kept in their original order.
-                            if (!Regex.IsMatch(cAcces.sName, "Logic Class", RegexOptions.IgnoreCase) && !Regex.IsMatch(cAcces.sName, "Class Express", RegexOptions.IgnoreCase))
+                            if (!Regex.IsMatch(cAcces.sName, Consts.ProductName.LogicClass, RegexOptions.IgnoreCase) && !Regex.IsMatch(cAcces.sName, Consts.ProductName.ClassExpress, RegexOptions.IgnoreCase))
                             {
                                 lstShortcuts.Add(cAcces);
                             }
@@ -2576,7 +2576,7 @@ namespace Sage.ClassConversion
                 short spid = (short)values[1];
                 // A separate connection is opened, because the blocked connection cannot kill its
                 // own session.
-                Tools.OpenDatabase(ref dataConnection, connection.DataSource, connection.Database, "logic", data.pwdsage, false, data.Integrated);
+                Tools.OpenDatabase(ref dataConnection, connection.DataSource, connection.Database, Consts.SQLLogins.logic, data.pwdsage, false, data.Integrated);
                 if (dataConnection != null)
                 {
                     dataConnection.ExecuteNonQuery("kill " + spid.ToString());

@@ -223,7 +223,7 @@ namespace Sage.ClassConversion
           _Registry.Global.Connection.DataSource = _Data.DataSource;
           _Registry.Global.Connection.Catalog = _Data.Catalog;
           if (string.IsNullOrEmpty(_Registry.Global.Connection.Provider))
-            _Registry.Global.Connection.Provider = "SQLOLEDB";
+            _Registry.Global.Connection.Provider = Consts.SQLProperties.Provider;
           _Registry.Global.Connection.Module = Setup.DataLicenses.Module;
 
           _Registry.Global.License.Type = 1;
@@ -235,7 +235,7 @@ namespace Sage.ClassConversion
 
           _Registry.Global.Search.Server = Setup.DataLicenses.Server;
           // The search service port is fixed at 9990.
-          _Registry.Global.Search.Port = Convert.ToInt32("9990");
+          _Registry.Global.Search.Port = Convert.ToInt32(Consts.SageSearch.Port);
 
           // Paths
           _Registry.Global.Paths.PathPrograms = Setup.PathApplication.Path;
@@ -258,7 +258,7 @@ namespace Sage.ClassConversion
           _RegistryUser.Connection.DataSource = _Data.DataSource;
           _RegistryUser.Connection.Catalog = _Data.Catalog;
           if (string.IsNullOrEmpty(_RegistryUser.Connection.Provider))
-            _RegistryUser.Connection.Provider = "SQLOLEDB";
+            _RegistryUser.Connection.Provider = Consts.SQLProperties.Provider;
 
           dat.SaveRegistryGlobal(_Registry);
           dat.SaveRegistryUser(_RegistryUser);
@@ -575,15 +575,15 @@ namespace Sage.ClassConversion
           sb.AppendLine(string.Format("La carpeta {0} debe ser una unidad local.", Setup.PathApplication.Path));
           returnValue = false;
         }
-        else if (!File.Exists(Path.Combine(Setup.PathApplication.Path, "Logic.exe")) &&
-            !File.Exists(Path.Combine(Setup.PathApplication.Path, "Murano.exe")) &&
-            !File.Exists(Path.Combine(Setup.PathApplication.Path, "Despachos.exe")))
+        else if (!File.Exists(Path.Combine(Setup.PathApplication.Path, Consts.Files.LogicClass)) &&
+            !File.Exists(Path.Combine(Setup.PathApplication.Path, Consts.Files.Murano)) &&
+            !File.Exists(Path.Combine(Setup.PathApplication.Path, Consts.Files.Despachos)))
         {
           string name = Setup.SageRegistry.Name ?? "";
-          if (string.Compare(name, "Logic Class", true) == 0
-              || string.Compare(name, "Class Express", true) == 0
-              || string.Compare(name, "Sage Murano", true) == 0
-              || string.Compare(name, "Sage Despachos", true) == 0)
+          if (string.Compare(name, Consts.ProductName.LogicClass, true) == 0
+              || string.Compare(name, Consts.ProductName.ClassExpress, true) == 0
+              || string.Compare(name, Consts.ProductName.Murano, true) == 0
+              || string.Compare(name, Consts.ProductName.Despachos, true) == 0)
           {
             Setup.PathApplication.RequireAttention = true;
             sb.AppendLine(string.Format("No se ha detectado {0} en la carpeta {1}.", name, Setup.PathApplication.Path));
@@ -592,7 +592,7 @@ namespace Sage.ClassConversion
           else
           {
             Setup.PathApplication.RequireAttention = true;
-            sb.AppendLine(string.Format("No se ha detectado una instalación de {0} en la carpeta {1}.", "Logic Class", Setup.PathApplication.Path));
+            sb.AppendLine(string.Format("No se ha detectado una instalación de {0} en la carpeta {1}.", Consts.ProductName.LogicClass, Setup.PathApplication.Path));
             returnValue = false;
           }
         }
@@ -1191,7 +1191,7 @@ namespace Sage.ClassConversion
       {
         SqlConnectionStringBuilder connectionBuilder = new SqlConnectionStringBuilder();
         connectionBuilder.DataSource = serverName ?? "";
-        connectionBuilder.InitialCatalog = "master";
+        connectionBuilder.InitialCatalog = Consts.SQLSystemDatabases.Master;
         connectionBuilder.IntegratedSecurity = integrated;
         if (!integrated)
         {
@@ -1730,8 +1730,8 @@ namespace Sage.ClassConversion
       {
         // net_library in sysprocesses is read for the current spid. When pCon is not on master, a
         // second connection to master is opened as sa with pwdsa.
-        if ((string.Compare(pCon.Database, "master", true) != 0))
-          OpenDatabase(ref pSQL, pCon.DataSource, "master", "sa", pwdsa, false, integrated);
+        if ((string.Compare(pCon.Database, Consts.SQLSystemDatabases.Master, true) != 0))
+          OpenDatabase(ref pSQL, pCon.DataSource, Consts.SQLSystemDatabases.Master, Consts.SQLLogins.sa, pwdsa, false, integrated);
         else
           pSQL = pCon;
 
@@ -3435,7 +3435,7 @@ namespace Sage.ClassConversion
           {
             string sParam = (bRegister ? "/s /tlb /codebase " : "/s /u /tlb ") + "\"" + sFileTarjet + "\"";
 
-            string sPath = Path.Combine(Setup.PathShared.Path, "Installation");
+            string sPath = Path.Combine(Setup.PathShared.Path, Consts.Paths.NewInstala);
             string sPathEXE = Path.Combine(sPath, "regasm.exe");
 
             if (!File.Exists(sPathEXE))
@@ -3680,7 +3680,7 @@ namespace Sage.ClassConversion
         if (string.IsNullOrEmpty(fileName))
         {
           string sPath = Path.Combine(Setup.PathShared.Path, Consts.Paths.GetRequirements());
-          fileName = Path.Combine(sPath, "SageLicService.zip");
+          fileName = Path.Combine(sPath, Consts.Files.LicenseServiceZip);
         }
 
         if (!File.Exists(fileName))
@@ -3776,7 +3776,7 @@ namespace Sage.ClassConversion
         StackErrorCollection.AddInformation(string.Format("Instalando servidor de licencias en [{0}] puerto [{1}].", servername, port));
 
         string sPath = Path.Combine(Setup.PathShared.Path, Consts.Paths.GetRequirements());
-        string fileZip = Path.Combine(sPath, "SageLicService.zip");
+        string fileZip = Path.Combine(sPath, Consts.Files.LicenseServiceZip);
         if (!File.Exists(fileZip))
           throw new Exception(string.Format("No se ha encontrado {0} en {1}.", Path.GetFileName(fileZip), Path.GetDirectoryName(fileZip)));
 
@@ -3954,7 +3954,7 @@ namespace Sage.ClassConversion
         StackErrorCollection.AddInformation(string.Format("Instalando servidor de Sage Search en [{0}] puerto [{1}].", servername, port));
 
         string sPath = Path.Combine(Setup.PathShared.Path, Consts.Paths.GetRequirements());
-        string fileZip = Path.Combine(sPath, "SageSearchService.zip");
+        string fileZip = Path.Combine(sPath, Consts.Files.SearchServiceZip);
         if (!File.Exists(fileZip))
           throw new Exception(string.Format("No se ha encontrado {0} en {1}.", Path.GetFileName(fileZip), Path.GetDirectoryName(fileZip)));
 
