@@ -119,24 +119,24 @@ namespace Sage.ClassConversion
     /// </summary>
     public static Bitmap SetBackgroundImage()
     {
-      Assembly rm = null;
-      Stream rmxCode = null;
+      Assembly resourceAssembly = null;
+      Stream resourceStream = null;
       Bitmap bitmap = null;
 
       try
       {
-        rm = Assembly.LoadFrom("Sage.Resource.dll");
+        resourceAssembly = Assembly.LoadFrom("Sage.Resource.dll");
         switch (Setup.Theme)
         {
           case Setup.InstallThemeEnum.Green:
-            rmxCode = rm.GetManifestResourceStream("Sage.Resource.Resources.TemaGreen.bmp");
+            resourceStream = resourceAssembly.GetManifestResourceStream("Sage.Resource.Resources.TemaGreen.bmp");
             break;
           case Setup.InstallThemeEnum.Violet:
-            rmxCode = rm.GetManifestResourceStream("Sage.Resource.Resources.TemaViolet.bmp");
+            resourceStream = resourceAssembly.GetManifestResourceStream("Sage.Resource.Resources.TemaViolet.bmp");
             break;
           case Setup.InstallThemeEnum.Orange:
           default:
-            rmxCode = rm.GetManifestResourceStream("Sage.Resource.Resources.TemaOrange.bmp");
+            resourceStream = resourceAssembly.GetManifestResourceStream("Sage.Resource.Resources.TemaOrange.bmp");
             break;
         }
       }
@@ -144,10 +144,10 @@ namespace Sage.ClassConversion
       {
       }
 
-      if (rmxCode == null)
+      if (resourceStream == null)
         return null;
 
-      bitmap = new Bitmap(rmxCode);
+      bitmap = new Bitmap(resourceStream);
       return bitmap;
     }
 
@@ -1122,8 +1122,8 @@ namespace Sage.ClassConversion
         bool isAdd = false;
         for (int ni = 0; ni < listExt.Count; ni++)
         {
-          string tx = listServers.Find(bk => bk == listExt[ni]);
-          if (tx == null)
+          string found = listServers.Find(name => name == listExt[ni]);
+          if (found == null)
           {
             listServers.Add(listExt[ni]);
             isAdd = true;
