@@ -273,9 +273,9 @@ namespace Sage.ClassConversion
             {
                 string subject = "Mensaje de prueba de la instalación de " + Setup.InstallName;
                 string body = "Mensaje de correo electrónico enviado automáticamente por la instalación de " + Setup.InstallName + " para comprobar la configuración de su cuenta.";
-                string[] attributes = new string[0];
+                string[] attachments = new string[0];
 
-                if (!SendMail(subject, body, attributes, this.emailTextBox.Text))
+                if (!SendMail(subject, body, attachments, this.emailTextBox.Text))
                 {
                     MessageBox.Show(this, "No se ha podido enviar el correo de prueba.", "Configuración de correo", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }

@@ -3867,7 +3867,7 @@ namespace Sage.ClassConversion
           // failed.
           if (nFilesInstalled == 0 || nFilesInstall != nFilesInstalled)
           {
-            throw new Exception(string.Format("No se ha podido instalar el servidor de licencias."));
+            throw new Exception("No se ha podido instalar el servidor de licencias.");
           }
 
           ExecuteProcess(sPathDotNetInstall, "\"" + fileService + "\"", false, true, false);
@@ -3921,7 +3921,7 @@ namespace Sage.ClassConversion
         else
         {
           StackErrorCollection.AddInformation(
-            string.Format("Ya está instalada la versión correcta del servidor de licencias."));
+            "Ya está instalada la versión correcta del servidor de licencias.");
         }
 
         bReturn = true;
@@ -4053,7 +4053,7 @@ namespace Sage.ClassConversion
           int nFilesInstalled = zipInstall.Extract(sPath, 2, null, null);
           if (nFilesInstalled == 0 || nFilesInstall != nFilesInstalled)
           {
-            throw new Exception(string.Format("No se ha podido instalar el servidor de Sage Search."));
+            throw new Exception("No se ha podido instalar el servidor de Sage Search.");
           }
 
           ExecuteProcess(sPathDotNetInstall, "\"" + fileService + "\"", false, true, false);
@@ -4081,7 +4081,7 @@ namespace Sage.ClassConversion
         else
         {
           StackErrorCollection.AddInformation(
-            string.Format("Ya está instalada la versión correcta del servidor de Sage Search."));
+            "Ya está instalada la versión correcta del servidor de Sage Search.");
         }
 
         bReturn = true;

@@ -205,7 +205,7 @@ namespace Sage.ClassConversion
             }
             catch (Exception e)
             {
-                sMsg = string.Format("Error al instalar sistema de suscripciones.");
+                sMsg = "Error al instalar sistema de suscripciones.";
                 sMsg += " " + e.Message;
                 // Failures are logged as warnings and reported as false, never rethrown.
                 StackErrorCollection.AddWarning(Setup.InstallProcessEnum.Install, 0, sMsg, false);
@@ -237,7 +237,7 @@ namespace Sage.ClassConversion
             }
             catch (Exception e)
             {
-                string sMsg = string.Format("Error al crear acceso directo del sistema de suscripciones.");
+                string sMsg = "Error al crear acceso directo del sistema de suscripciones.";
                 sMsg += " " + e.Message;
                 // The caller chooses between an exception carrying the message and a logged
                 // warning. Both paths leave the shortcut uncreated.
